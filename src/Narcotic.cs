@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class Narcotic : AbstractDope {
+private const float NARCOTIC_TIMESCALE = 0.75f;
+
+public Narcotic(){
+}
+
+protected override void Init(){
+    this._timeDope = 10f;
+    this._timeComedown = 1f;
+}
+
+/// <summary>
+/// Active agility is 9; afterwards it is 1 below the value before the effect.
+/// </summary>
+public override void ApplyDope(ref Attributes attributes, ref Attributes longtimeAttributes){
+    base.ApplyDope(ref attributes, ref longtimeAttributes);
+    this.runtimeDamagedAttributes.Agility = (this.runtimeDamagedAttributes.Agility - 1);
+    // CD_INTERVAL_TIME (0.25) doubles as the long-term agility loss.
+    this.refLongtimeAttributes.Agility = (this.refLongtimeAttributes.Agility - AbstractDope.CD_INTERVAL_TIME);
+    
+    Attributes currentWeekAttributes = Settings.Instance.LoadCurrentGameWeekAttributes();
+    currentWeekAttributes.Agility = (currentWeekAttributes.Agility - AbstractDope.CD_INTERVAL_TIME);
+    Settings.Instance.UpdateCurrentGameWeekAttributes(currentWeekAttributes);
+    Time.timeScale = NARCOTIC_TIMESCALE;
+    this.refAttributes.Agility = 9f;
+}
+
+protected override void DecreaseEffect(){
+}
+
+protected override void CleanUp(){
+    base.CleanUp();
+    this.refAttributes.Agility = runtimeDamagedAttributes.Agility;
+}
+}
