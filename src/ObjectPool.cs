@@ -102,7 +102,7 @@ public class ObjectPool : MonoBehaviour
 		int elementToUse;
 		// Endless mode draws from the shell's random generator, which Reset reseeds, so it can
 		// repeat the same building order. Other modes use Unity's random.
-		if (gm.GameType == GameManager.Type.Endless)
+		if (gm.GameType == GameManager.Type.Game)
 		{
 			do
 			{
@@ -135,7 +135,7 @@ public class ObjectPool : MonoBehaviour
         // Re-arms this element's trigger so that reaching it places the following part.
         chosenElement.nextStepTrigger.Reactivate();
 
-		if (gm.GameType == GameManager.Type.Endless)
+		if (gm.GameType == GameManager.Type.Game)
 		{
             foreach(TimePickup pickup in chosenElement.timePickups)
             {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Evdarel;
 
 /// <summary>
 /// Links a box and its trigger to the player singleton.

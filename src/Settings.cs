@@ -236,18 +236,18 @@ public void UpdateCurrentGameWeekAttributes(Attributes attr) {
 }
 
 /// <summary>
-/// Only a strictly higher score replaces the stored one, and the hash is rewritten with it so
-/// LoadOfflineScore accepts it.
+/// The first score is stored, then only a strictly higher one replaces it, and the hash is rewritten
+/// with it so LoadOfflineScore accepts it.
 /// </summary>
 public void SaveOfflineScore(OfflineScore offlineScore){
     OfflineScore oldOfflineScore = LoadOfflineScore();
-    if(oldOfflineScore == null) return;
 
-    if(offlineScore.Score > oldOfflineScore.Score){    
+    if(oldOfflineScore == null || offlineScore.Score > oldOfflineScore.Score){    
         PlayerPrefs.SetString(PP_OFFLINE_SCORES_STORAGE_KEY, offlineScore.Serialize());
         // Example: score 120 at timestamp 1400000000 gives "120|1400000000".
         string salt = offlineScore.Score + "|" + offlineScore.Timestamp;
 		PlayerPrefs.SetString(PP_OFFLINE_SCORES_HASH_KEY, this.SaltNPepper(salt));
+		PlayerPrefs.Save();
     }
 }
 

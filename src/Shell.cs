@@ -37,6 +37,7 @@ public sealed class Shell : MonoBehaviour {
 		// Set in Awake so other scripts can use Instance from their own Start.
 		_instance = this;
 		LocalizationManager.InitWith(Application.systemLanguage);
+		CydaNix.AnalyticsCommon.startSession();
 	} 
 
 	private void Start() {

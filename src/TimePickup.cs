@@ -1,5 +1,4 @@
 using UnityEngine;
-using Evdarel;
 
 public class TimePickup : MonoBehaviour, IPickup
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Mono.Data.Sqlite;
 using CydaNix;
-using Evdarel;
 
 /// <summary>
 /// Singleton screen switcher that survives scene loads; each screen is a transform slid on or off
@@ -103,7 +102,7 @@ public class UI : MonoBehaviour
 		else {
 			// Resuming keeps the pause flag to the game manager; only the screen and full music
 			// volume are restored here.
-			if (gm.GameType == GameManager.GameTypes.GAME)
+			if (gm.GameType == GameManager.Type.Game)
 			{
 				sm.MusicTrack.volume = 1.0f;
 				ShowScreen(Screens.Game);
@@ -123,7 +122,7 @@ public class UI : MonoBehaviour
 			gm.ResetBackgroundLayersPosition();
 			// Restart only acts while paused and picks the screen by the current game type before
 			// gm.Restart runs.
-			if (gm.GameType != GameManager.GameTypes.GAME)
+			if (gm.GameType == GameManager.Type.Game)
 			{
 				ShowScreen(Screens.Game);
 			}

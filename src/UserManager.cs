@@ -27,7 +27,7 @@ public static class Connection
 public class ServerManager : MonoBehaviour
 {
 	private const string SECRET = "YOUR_API_SECRET";
-	private const string SERVER = "http://api.game-server.example/api/v1/";
+	private static string SERVER { get { return Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://api.game-server.example/api/v1/"; } }
 	private const string API_PLAYER = "player/";
 	private const string API_HIGHSCORE = "highscore/";
 	
@@ -334,6 +334,7 @@ public class ServerManager : MonoBehaviour
 			Settings.Instance.AtLeastOneScoreSubmitted = true;
 			ScoreManager.Instance.GlobalRank = Convert.ToInt32(dict["rank_global"]);
 			ScoreManager.Instance.LocalRank = Convert.ToInt32(dict["rank"]);
+			LoadScores(HighscoreType.None);
 		}
 	}
 
