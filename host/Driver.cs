@@ -10,7 +10,7 @@ public class Driver
 {
 	const int SETTLE_FRAMES = 3;
 	static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-	int urlsSeen, soundsSeen = AudioSource.PlayCount;
+	int urlsSeen, hitsSeen, soundsSeen = AudioSource.PlayCount;
 	bool appPaused;
 
 	public string Execute(string line)
@@ -38,6 +38,7 @@ public class Driver
 					else if (arg == "down") Touch(new Vector2(mid.x, mid.y + 150), new Vector2(mid.x, mid.y - 150), 0);
 					else note = "swipe right|down";
 					break;
+				case "char": note = Char(arg.Split(' ', StringSplitOptions.RemoveEmptyEntries)); break;
 				case "wait": EngineHost.Run(Num(arg)); break;
 				case "alert": if (!EtceteraAndroid.PressAlertButton(arg)) note = "no alert button " + arg; break;
 				case "pause": appPaused = true; EngineHost.ApplicationPause(true); break;
@@ -81,6 +82,26 @@ public class Driver
 		tk2dButton b = buttons.FirstOrDefault(x => x.name == name && x.enabled);
 		if (b == null) return "no button " + name;
 		b.Press();
+		return null;
+	}
+
+	// The older runner component: its first command puts it on its roof, then jump, dash, slide, stumble,
+	// reset or values SPEED AGILITY STAMINA REACTION.
+	static string Char(string[] a)
+	{
+		RoofRunnerChar c = Scene.RoofRunner;
+		c.transform.parent.gameObject.SetActive(true);
+		switch (a.Length > 0 ? a[0] : "")
+		{
+			case "jump": c.Jump(); break;
+			case "dash": c.Dash(); break;
+			case "slide": c.Slide(); break;
+			case "stumble": c.Stumble(); break;
+			case "reset": c.Reset(); break;
+			case "values": c.SetNewValues(Num(a[1]), Num(a[2]), Num(a[3]), Num(a[4])); break;
+			case "start": break;
+			default: return "char start|jump|dash|slide|stumble|reset|values S A ST R";
+		}
 		return null;
 	}
 
@@ -150,6 +171,11 @@ public class Driver
 		GameObject cam = GameObject.Find("MainCamera");
 		AudioSource music = cam != null ? cam.GetComponent<SoundMachine>().MusicTrack : null;
 		if (music != null && music.clip != null) sb.AppendLine("music: " + music.clip.name + " " + F(music.volume));
+		RoofRunnerChar c = Scene.RoofRunner;
+		if (c != null && c.gameObject.activeInHierarchy)
+			sb.AppendLine("char: at " + F(c.transform.position.x) + "," + F(c.transform.position.y - 200) + " speed " + F(c.moveDirection.x) + (c.grounded ? " grounded" : " air")
+				+ (c.dashing ? " dashing" : c.dashavailable ? " dash ready" : " dash in " + F(c.dashtimer)) + (c.sliding ? " sliding" : ""));
+		for (; hitsSeen < GoogleAnalyticsV3.Hits.Count; hitsSeen++) sb.AppendLine("analytics: " + GoogleAnalyticsV3.Hits[hitsSeen]);
 		for (; urlsSeen < EngineHost.OpenedUrls.Count; urlsSeen++) sb.AppendLine("url: " + EngineHost.OpenedUrls[urlsSeen]);
 		if (Application.internetReachability == NetworkReachability.NotReachable) sb.AppendLine("offline");
 		if (appPaused) sb.AppendLine("app paused");
@@ -231,8 +257,9 @@ public class Driver
 		if (text != null) return text.text == "" ? null : text.text.TrimEnd('\n').Replace("\n", " / ");
 		Renderer r = t.GetComponent<Renderer>();
 		if (r != null && !r.enabled) return null;
+		if (r != null && t.name.StartsWith("StrikePoint")) return "*";
 		tk2dSlicedSprite bar = t.GetComponent<tk2dSlicedSprite>();
-		if (bar != null && t.name.Contains("Bar")) return (named ? t.name + "=" : "") + Mathf.Round(bar.dimensions.x).ToString(Inv);
+		if (bar != null && t.name.Contains("Bar")) return (named ? t.name + "=" : "") + ((int)Math.Round(bar.dimensions.x)).ToString(Inv);
 		if (bar != null && t.name == "Marker" && r != null) return bar.CurrentSpriteName.Contains("Blue") ? "right" : "wrong";
 		if (bar != null && t.name == "White" && !bar.color.Equals(Color.white)) return "selected";
 		Animation anim = t.GetComponent<Animation>();

@@ -9,10 +9,11 @@ public static class Program
 {
 	public static void Main()
 	{
-		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
-			Environment.SetEnvironmentVariable("GAME_SERVER_URL", GameServer.Start(0).BaseUrl);
 		string data = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
 		Application.persistentDataPath = Path.GetFullPath(string.IsNullOrEmpty(data) ? "userdata" : data);
+		Directory.CreateDirectory(Application.persistentDataPath);
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER_URL")))
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", GameServer.Start(0, Path.Combine(Application.persistentDataPath, "server.json")).BaseUrl);
 		UnityEngine.Debug.Enabled = false;
 		EngineHost.KeepPace = true;
 		Scene.Build();
@@ -36,7 +37,7 @@ public static class Program
 				continue;
 			}
 			if (line.Trim() == "quit") break;
-			Console.WriteLine("> " + line);
+			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
 			Console.WriteLine(driver.Execute(line));
 		}
 		PlayerPrefs.Save();

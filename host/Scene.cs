@@ -8,6 +8,8 @@ public static class Scene
 	// Roofs the runner lands on (for the printout), the splash while it shows.
 	public static readonly List<BoxCollider> Roofs = new List<BoxCollider>();
 	public static GameObject Splash;
+	// The older runner component on a long roof of its own, started by the first `char` command.
+	public static RoofRunnerChar RoofRunner;
 
 	const float ROOF = 55f, TUT_ROOF = 46.9f; 	// roof tops in building space (buildings sit at y = -45): y 10 and 1.9
 	static List<tk2dTextMesh> loc = new List<tk2dTextMesh>();
@@ -93,7 +95,7 @@ public static class Scene
 		return r;
 	}
 
-	static BoxCollider Box(GameObject go, float cx, float cy, float sx, float sy, bool trigger, float cz = 0f, float sz = 4f)
+	static BoxCollider Box(GameObject go, float cx, float cy, float sx, float sy, bool trigger, float cz = 0f, float sz = 1f)
 	{
 		BoxCollider c = Add<BoxCollider>(go);
 		c.center = new Vector3(cx, cy, cz);
@@ -102,11 +104,11 @@ public static class Scene
 		return c;
 	}
 
-	// A trigger box child carrying T, in building space (bottom at y).
-	static T Trigger<T>(Transform p, string name, float x, float y, float width, float height) where T : Component
+	// A trigger box child carrying T (bottom at y), in the runner's lane or, deep, in every lane.
+	static T Trigger<T>(Transform p, string name, float x, float y, float width, float height, float depth = 1f) where T : Component
 	{
 		GameObject go = Go(name, p, x, y);
-		Box(go, 0, height / 2, width, height, true);
+		Box(go, 0, height / 2, width, height, true, 0, depth);
 		return Add<T>(go);
 	}
 
@@ -128,13 +130,13 @@ public static class Scene
 
 	static void Roof(Transform b, float x0, float x1, float top)
 	{
-		BoxCollider c = Box(Go("Roof", b, x0), (x1 - x0) / 2, top - 0.5f, x1 - x0, 1, false);
+		BoxCollider c = Box(Go("Roof", b, x0), (x1 - x0) / 2, top - 0.5f, x1 - x0, 1, false, 0, 4);
 		Roofs.Add(c);
 	}
 
 	static NextStepTrigger NextStep(Transform b, float x, float bottom, float height, string tutorialName = null)
 	{
-		NextStepTrigger n = Trigger<NextStepTrigger>(b, "NextStep", x, bottom, 1, height);
+		NextStepTrigger n = Trigger<NextStepTrigger>(b, "NextStep", x, bottom, 1, height, 4);
 		n.isTutorialtrigger = tutorialName != null;
 		n.tutorialtriggername = tutorialName;
 		return n;
@@ -230,12 +232,12 @@ public static class Scene
 		GameObject backgrounds = BuildBackgrounds();
 
 		GameObject marker = Go("HighscoreMarker", null, 0, -1000);
-		Box(marker, 0, 10, 1, 40, true);
+		Box(marker, 0, 10, 1, 40, true, 0, 4);
 		gm.highscoreTrackMarker = Add<HighscoreTrackMarker>(marker).transform;
 
 		GameObject bridge = Go("TopLevelBridge", null, 0, -1000, -0.4f);
 		Box(Go("Deck", bridge.transform), 100, ROOF - 0.5f, 200, 1, false, -0.85f, 1);
-		Box(Go("PUTopLevelBridgeEnd", bridge.transform, 195, ROOF), 0, 6, 1, 12, true, -0.85f, 2);
+		Box(Go("PUTopLevelBridgeEnd", bridge.transform, 195, ROOF), 0, 6, 1, 12, true, -0.85f, 4);
 		gm.puTopLevelBridge = bridge.transform;
 
 		GameObject uiGo = Go("UI", null);
@@ -254,6 +256,16 @@ public static class Scene
 
 		for (int i = 1; i <= 17; i++) Resources.Register("Tutorial" + i.ToString("00"), Tex("Tutorial" + i.ToString("00"), 256, 256));
 		Resources.Register("Trail/PULeadTrail", new Material { name = "PULeadTrail" });
+
+		GameObject rr = Go("RoofRunner", null, 0, 200);
+		Roof(rr.transform, -5, 2000, -1f);
+		GameObject body = Go("Body", rr.transform);
+		RoofRunner = Add<RoofRunnerChar>(body);
+		RoofRunner.charcont = Add<CharacterController>(body);
+		RoofRunner.desiredspeed = new Vector3(10, 0, 0);
+		RoofRunner.acceleration = new Vector3(0.5f, 0, 0);
+		RoofRunner.jumpforce = new Vector3(0, 12.5f, 0);
+		RoofRunner.dashforce = new Vector3(25, 0, 0);
 
 		// Activation order: each Awake finds what it looks up.
 		GameObject server = Go("ServerManager", null), pum = Go("PUManager", null);
@@ -326,6 +338,19 @@ public static class Scene
 		return ob;
 	}
 
+	// A beam at head height (slide under it) with its approach zone, smashed on Anabolika.
+	static void NarrowPassage(Transform p, float x, float roof)
+	{
+		GameObject n = Go("Narrow", p, x, roof);
+		Box(n, -2, 1.5f, 4, 3, true);
+		Narrow narrow = Add<Narrow>(n);
+		narrow.importantBox = Go("Beam", n.transform, 0.5f);
+		Add<MeshRenderer>(narrow.importantBox);
+		narrow.importantBoxCol = Box(narrow.importantBox, 0, 3.15f, 1, 3.7f, false);
+		narrow.explosion = Particles(n.transform, "Explosion");
+		narrow.exploasionPrefab = explosion;
+	}
+
 	static Transform PoolBuilding(Building.SizeType size, int variant, DopePickup.Dope dope)
 	{
 		float w = (int)size * 4.75f + 5f;
@@ -346,18 +371,7 @@ public static class Scene
 		}
 		Fans(t, w * 0.1f);
 		if (variant == 1 || size != Building.SizeType.S) Obstacle(t, w * 0.5f, ROOF);
-		if (variant == 1 && size != Building.SizeType.S)
-		{
-			// Narrow passage: a beam at head height (slide under it), smashed on Anabolika.
-			GameObject n = Go("Narrow", t, w * 0.85f, ROOF);
-			Box(n, -2, 1.5f, 4, 3, true);
-			Narrow narrow = Add<Narrow>(n);
-			narrow.importantBox = Go("Beam", n.transform, 0.5f);
-			Add<MeshRenderer>(narrow.importantBox);
-			narrow.importantBoxCol = Box(narrow.importantBox, 0, 3.15f, 1, 3.7f, false);
-			narrow.explosion = Particles(n.transform, "Explosion");
-			narrow.exploasionPrefab = explosion;
-		}
+		if (variant == 1 && size != Building.SizeType.S) NarrowPassage(t, w * 0.85f, ROOF);
 		return t;
 	}
 
@@ -389,7 +403,7 @@ public static class Scene
 		parts[6] = Part(6, 60, "SequenceThreeEnd", 25, 28.5f);	// short jump
 		parts[7] = Part(7, 60, "SequenceFourEnd");				// hop over a box
 		parts[8] = Part(8, 60, "SequenceFiveEnd");				// slide under a beam
-		parts[9] = Part(9, 60, "SequenceSixEnd", 25, 34);		// dash
+		parts[9] = Part(9, 60, "SequenceSixEnd", 25, 32);		// dash
 		parts[10] = Part(10, 60, "SequenceSevenEnd", 40, 44);	// time pickups, dope
 		parts[11] = Part(11, 40, null, 25, 29);
 		parts[12] = Part(12, 40, null, 25, 29);
@@ -402,7 +416,7 @@ public static class Scene
 		boxReset.pickupgroupscripts = ob.GetComponentsInChildren<BoxScript>(true);
 		boxReset.pickupgraphic = new[] { boxReset.pickupgroupscripts[0].box };
 
-		Box(Go("Beam", parts[8], 31), 0, TUT_ROOF + 4.65f, 2, 6.7f, false);
+		NarrowPassage(parts[8], 30, TUT_ROOF);
 		TutorialReset low = Trigger<TutorialReset>(parts[8], "TutorialReset", 29.15f, TUT_ROOF + 1.2f, 1.5f, 1.4f);
 		low.resetposition = Go("ResetPosition", parts[8], 3, TUT_ROOF + 1.2f).transform;
 
@@ -451,7 +465,7 @@ public static class Scene
 				GameObject panel = Go("Panel" + (i + 1), layer.transform, 60 * i);
 				MeshRenderer r = Rend(panel.transform, "Image", 0, 10, 30 + 10 * l);
 				r.transform.localScale = new Vector3(60, 40, 1);
-				BgNextStepTrigger t = Trigger<BgNextStepTrigger>(panel.transform, "BgNextStep", 30, -40, 1, 90);
+				BgNextStepTrigger t = Trigger<BgNextStepTrigger>(panel.transform, "BgNextStep", 30, -40, 1, 90, 4);
 				t.script = bl;
 				t.bgContainer = panel.transform;
 				t.polyRenderer = r;
@@ -609,7 +623,7 @@ public static class Scene
 		ScreenGamePause gp = Screen<ScreenGamePause>("ScreenGamePause");
 		t = gp.transform;
 		Label(t, "3f_GamePaused");
-		gp.currentPosText = Text(t, "Position");
+		gp.currentPosText = Text(t, "Rank");
 		Button(t, "Resume", S.NONE, uiGo, "TK2D_TogglePause", "3f_ResumeButton");
 		Button(t, "Restart", S.NONE, uiGo, "TK2D_RestartGame", "3f_RestartButton");
 		Nav(t, "Quit", S.Main, "3f_QuitButton");
@@ -655,7 +669,7 @@ public static class Scene
 		Label(t, "4c_Total");
 		ti.weekNumber = Pair(t, "Week", "4c_Week");
 		ti.attributeOfTheWeekText = Pair(t, "AttributeOfTheWeek", "4c_AttributeOfTheWeek");
-		ti.attributOfTheWeekBar = Bar(ti.attributeOfTheWeekText.transform.parent, "Bar");
+		ti.attributOfTheWeekBar = Add<tk2dSlicedSprite>(Go("Icon", ti.attributeOfTheWeekText.transform.parent));
 		ti.rankCategory = Pair(t, "Rank", "4c_RankText");
 		tk2dTextMesh[] imp = new tk2dTextMesh[12];
 		tk2dSlicedSprite[] ib = new tk2dSlicedSprite[12];
@@ -733,8 +747,8 @@ public static class Scene
 		tp.timebar = new Renderer[] { Add<MeshRenderer>(st.timeBar.gameObject) };
 		tp.dashbar = new Renderer[] { Add<MeshRenderer>(st.dashBar.gameObject) };
 		tp.Thetext = Text(t, "Explanation");
-		tp.explenations = Anim(Go("Explanations", t), 3f, "nothing", "jumpbasic", "jumplong", "jumpshort", "jumphop", "slide", "dash");
-		tp.continuer = Anim(Go("Continue", t), 1f, "nothing", "blinking");
+		tp.explenations = Anim(Go("Explanations", t), 1000f, "nothing", "jumpbasic", "jumplong", "jumpshort", "jumphop", "slide", "dash");
+		tp.continuer = Anim(Go("Continue", t), 1000f, "nothing", "blinking");
 		tp.ready = Anim(Go("Ready", t), 1f, "ready", "end");
 		GameObject reward = Go("reward", t);
 		Anim(reward, 1f, "trygain", "great");

@@ -339,7 +339,8 @@ public class GameManager : MonoBehaviour
         if (_gameType == Type.Game)
         {
             // In the main game a restart goes back to the power-up selector instead of starting at
-            // once.
+            // once; the run ends here so its clock does not go on behind the selector.
+            _isGameRunning = false;
             UI.Instance.ShowScreen(UI.Screens.PUSelector);
             Prepare();
         }

@@ -89,7 +89,6 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			EngineHost.OpenedUrls.Add(url);
-			Console.WriteLine("OpenURL " + url);
 		}
 
 		static SystemLanguage OsLanguage()

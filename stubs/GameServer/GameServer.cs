@@ -1,4 +1,5 @@
-// Stand-in for the game's online highscore server: players, bans and highscores in memory, over loopback HTTP.
+// Stand-in for the game's online highscore server: players, bans and highscores in memory (kept in a file when
+// one is given), over loopback HTTP.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -23,11 +24,14 @@ public class GameServer
 	}
 
 	readonly HttpListener listener = new HttpListener();
-	readonly Dictionary<int, Player> players = new Dictionary<int, Player>();
+	static readonly JsonSerializerOptions FileFormat = new JsonSerializerOptions { IncludeFields = true };
+	Dictionary<int, Player> players = new Dictionary<int, Player>();
+	string file;
 	public string BaseUrl { get; private set; }
 
-	/// <summary>Starts serving http://127.0.0.1:port/api/v1/ on a background thread; port 0 picks a free one.</summary>
-	public static GameServer Start(int port)
+	/// <summary>Starts serving http://127.0.0.1:port/api/v1/ on a background thread; port 0 picks a free one.
+	/// With a file, the players are read from it and written back after each change.</summary>
+	public static GameServer Start(int port, string file = null)
 	{
 		if (port == 0)
 		{
@@ -36,7 +40,8 @@ public class GameServer
 			port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 		}
-		var server = new GameServer();
+		var server = new GameServer { file = file };
+		if (file != null && File.Exists(file)) server.players = JsonSerializer.Deserialize<Dictionary<int, Player>>(File.ReadAllText(file), FileFormat);
 		server.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		server.listener.Start();
 		server.BaseUrl = "http://127.0.0.1:" + port + "/api/v1/";
@@ -52,7 +57,7 @@ public class GameServer
 	public static void Main(string[] args)
 	{
 		int port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "5080");
-		Console.WriteLine("Game server at " + Start(port).BaseUrl);
+		Console.WriteLine("Game server at " + Start(port, args.Length > 1 ? args[1] : null).BaseUrl);
 		Thread.Sleep(Timeout.Infinite);
 	}
 
@@ -64,7 +69,11 @@ public class GameServer
 			try { ctx = listener.GetContext(); }
 			catch (Exception) { return; }
 			object answer;
-			try { answer = Handle(ctx.Request); }
+			try
+			{
+				answer = Handle(ctx.Request);
+				if (file != null && ctx.Request.HttpMethod == "POST") File.WriteAllText(file, JsonSerializer.Serialize(players, FileFormat));
+			}
 			catch (Exception e) { answer = new { error = e.Message }; }
 			byte[] body = Encoding.UTF8.GetBytes(answer == null ? "{\"error\": \"not found\"}" : JsonSerializer.Serialize(answer));
 			ctx.Response.StatusCode = answer == null ? 404 : 200;
