@@ -56,28 +56,6 @@ public class ObjectPool : MonoBehaviour
 
         this.gm = GameManager.Instance;
 
-		this.weekAttrDistribution = new System.Collections.ArrayList();
-		// C# % can return a negative value for a negative week, so the loop brings it into 0..3.
-		int currIndex = Settings.Instance.CurrentGameWeek % 4;
-		while(currIndex < 0)
-		{
-			currIndex += 4;
-		}
-		
-		// Builds the list 1..4 with the current week's entry first. For example, week 6 gives
-		// index 2 and the order [3, 1, 2, 4].
-		for(int i = 0; i < 4; i++)
-		{
-			if(i == currIndex)
-			{
-				this.weekAttrDistribution.Insert(0, i+1);
-			}
-			else
-			{
-				this.weekAttrDistribution.Add(i+1);
-			}
-		}
-
 		// store references to start building fans
 		GameObject startBuilding = GameObject.Find("BuildingStart");
 		if (startBuilding)
@@ -175,6 +153,29 @@ public class ObjectPool : MonoBehaviour
 
         // Reset pu variables
         puClearTrackActive = false;
+
+        // The weighting follows the week stored by the week check, which may run after Awake.
+		this.weekAttrDistribution = new System.Collections.ArrayList();
+		// C# % can return a negative value for a negative week, so the loop brings it into 0..3.
+		int currIndex = Settings.Instance.CurrentGameWeek % 4;
+		while(currIndex < 0)
+		{
+			currIndex += 4;
+		}
+		
+		// Builds the list 1..4 with the current week's entry first. For example, week 6 gives
+		// index 2 and the order [3, 1, 2, 4].
+		for(int i = 0; i < 4; i++)
+		{
+			if(i == currIndex)
+			{
+				this.weekAttrDistribution.Insert(0, i+1);
+			}
+			else
+			{
+				this.weekAttrDistribution.Add(i+1);
+			}
+		}
 
 
 		// All used elements go back to the pool first, so the loop below can reset every slot
