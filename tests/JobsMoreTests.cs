@@ -70,6 +70,7 @@ public class JobsMoreTests : GameTest
 		s = Until("screen: QuizResult");
 		Assert.Contains("RightAnswers: Right answers | " + n, s);
 		Assert.Contains("BanLeft: Ban left | -" + n + " H", s);
+		Assert.Contains("Education gained | +" + (0.025f * n) + " | " + n + "x", s);
 		Assert.Contains("EducationNow: Education now | " + (1 + 0.025f * n).ToString("0.000"), s);
 		Assert.Equal(blockedUntil - n * 3600, Settings.Instance.UserBlockedUntilTime, 3);
 		Assert.Equal(n, Settings.Instance.QuizHighestCombo);
