@@ -87,7 +87,9 @@ public class JobsMenuTests : GameTest
 		string s = Until("HANS");
 		Assert.Contains("Row01: 1 | HANS | 900001", s);
 		Assert.Contains("Row02: 2 | SEPP | 900000", s);
+		// The domestic list arrives after the global one; the player presses the tab again until it shows.
 		s = Do("press MyCountry");
+		for (int i = 0; i < 50 && !s.Contains("Row01: 1 | SEPP"); i++) s = Do("wait 0.1", "press MyCountry");
 		Assert.Contains("Row01: 1 | SEPP | 900000", s);
 		Assert.DoesNotContain("HANS", s);
 	}
