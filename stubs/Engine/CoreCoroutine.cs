@@ -110,11 +110,6 @@ namespace UnityEngine
 			calls.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return calls.Exists(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
-		}
-
 		internal static void Clear()
 		{
 			foreach (Coroutine c in routines) c.done = true;

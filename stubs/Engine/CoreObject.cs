@@ -84,11 +84,9 @@ namespace UnityEngine
 			return Core.Invoke(this, methodName, value) as Coroutine;
 		}
 
-		public void StopAllCoroutines() { Scheduler.Stop(this, false); }
 		public void Invoke(string methodName, float time) { Scheduler.Invoke(this, methodName, time, 0f, false); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.Invoke(this, methodName, time, repeatRate, true); }
 		public void CancelInvoke(string methodName = null) { Scheduler.Cancel(this, methodName); }
-		public bool IsInvoking(string methodName = null) { return Scheduler.IsInvoking(this, methodName); }
 		public static void print(object message) { Debug.Log(message); }
 	}
 

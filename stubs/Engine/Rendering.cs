@@ -69,8 +69,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
-		public bool orthographic;
-		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
 
@@ -95,7 +93,7 @@ namespace UnityEngine
 			Vector3 p = transform.position, min = b.min, max = b.max;
 			float depth = max.z - p.z;
 			if (depth < nearClipPlane || min.z - p.z > farClipPlane) return false;
-			float halfH = orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+			float halfH = depth * Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 			float halfW = halfH * aspect;
 			return min.x <= p.x + halfW && max.x >= p.x - halfW && min.y <= p.y + halfH && max.y >= p.y - halfH;
 		}
