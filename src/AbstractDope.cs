@@ -1,5 +1,6 @@
 using System;
-using System.Timers;
+using System.Collections;
+using UnityEngine;
 
 /// <summary>
 /// Base for timed doping effects; ComeDown ticks every 0.25 s for _timeComedown seconds, calling
@@ -13,7 +14,6 @@ protected Attributes runtimeDamagedAttributes;
 
 protected float _timeDope;
 protected float _timeComedown;
-protected Timer timer;
 
 protected float comedownTimer;
 protected Attributes refAttributes;
@@ -35,28 +35,24 @@ public virtual void ApplyDope(ref Attributes attributes, ref Attributes longtime
 
 public void ComeDown(){
     this.comedownTimer = this._timeComedown;
-    timer = new Timer();
-    timer.Interval = CD_INTERVAL_TIME*1000;
-    timer.Elapsed += new ElapsedEventHandler(OnTimedEvent);
-    timer.Enabled = true;
+    GameManager.Instance.StartCoroutine(OnTimedEvent());
 }
 
 /// <summary>
-/// System.Timers.Timer raises Elapsed on a thread-pool thread, so DecreaseEffect and CleanUp run
-/// off the Unity main thread.
+/// Ticks as a coroutine of the game manager, in scaled seconds, so DecreaseEffect and CleanUp run
+/// on the Unity main thread with the game code they change.
 /// </summary>
-private void OnTimedEvent(System.Object source, ElapsedEventArgs e){
-    this.comedownTimer -= CD_INTERVAL_TIME;
-    this.DecreaseEffect();
+private IEnumerator OnTimedEvent(){
+    do {
+        yield return new WaitForSeconds(CD_INTERVAL_TIME);
+        this.comedownTimer -= CD_INTERVAL_TIME;
+        this.DecreaseEffect();
     // A 0 s comedown still ends after one tick; 5 s takes 20 ticks.
-    if(comedownTimer <= 0f){
-        this.CleanUp();  
-    }
+    } while(comedownTimer > 0f);
+    this.CleanUp();
 }
 
 protected virtual void CleanUp(){
-    this.timer.Enabled = false;
-    this.timer.Dispose();
     if (this.CameDownEvent != null) {
 		this.CameDownEvent.Invoke (this, null);
 	}

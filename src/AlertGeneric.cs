@@ -75,9 +75,9 @@ public class AlertGeneric : MonoBehaviour {
         Time.timeScale = 0.0001f;
         yield return new WaitForEndOfFrame();
 		
-        sm.MusicTrack.volume = 0.2f;
         if ((bool)sm)
         {
+            sm.MusicTrack.volume = 0.2f;
             sm.StartExternalSoundPlay(4);
         }
         animation["Baranimation"].speed = 1.0f / Time.timeScale;
@@ -86,7 +86,10 @@ public class AlertGeneric : MonoBehaviour {
         yield return new WaitForSeconds(animation["Baranimation"].length * Time.timeScale);        
 
         Time.timeScale = timeScaleStore;
-        sm.MusicTrack.volume = 1f;
+        if ((bool)sm)
+        {
+            sm.MusicTrack.volume = 1f;
+        }
 		
         // Unlocked before OnComplete, so a handler can show another alert.
         locked = false;        

@@ -275,6 +275,8 @@ public class Game: GenericGame
 		default: Debug.Log("no matching dope found for " + _dopeStore);
 			break;
 		}
+		// Cleared as the dose is taken, so a pickup collected during the dope animation is kept.
+		_dopeStore = DopePickup.Dope.None;
 		
 		// An unknown or empty store leaves the button hidden with no dose started, yet _hasDoped
 		// is already true.
@@ -290,10 +292,6 @@ public class Game: GenericGame
 	public void UseDopePart2(IDope dope){
 		player.UseDope(dope);
 		gm.StartCoroutine(ComeDown(dope));
-		
-		// The store is cleared only here, so a pickup collected during the dope animation is
-		// overwritten here and lost.
-		_dopeStore = DopePickup.Dope.None;
 	}
 	
 	private IEnumerator ComeDown(IDope dope){

@@ -652,9 +652,9 @@ public class GameManager : MonoBehaviour
 
         //pause world
         Time.timeScale = 0.0001f;
-        sm.MusicTrack.volume = 0.2f;
         if ((bool)sm)
         {
+            sm.MusicTrack.volume = 0.2f;
             sm.StartExternalSoundPlay(4);
         }
         //play
@@ -664,7 +664,10 @@ public class GameManager : MonoBehaviour
 
         //reset
         Time.timeScale = 1f;
-        sm.MusicTrack.volume = 1f;
+        if ((bool)sm)
+        {
+            sm.MusicTrack.volume = 1f;
+        }
 
         DopeEffect.gameObject.transform.position = new Vector3(-1000, -1000f, -7);
 

@@ -36,11 +36,11 @@ public class ObjectPool : MonoBehaviour
 
 	private void Awake ()
 	{
-		// PlaceNewPart needs a free slot after visibleElements parts are in use, so fewer elements
-		// could leave its retry loop with nothing to find.
-		if(pool.Length < visibleElements)
+		// PlaceNewPart needs a free slot after visibleElements parts are in use, so no more elements
+		// than that could leave its retry loop with nothing to find.
+		if(pool.Length <= visibleElements)
 		{
-			throw new ArgumentException("Pool must contain at least the number of elements specified in Visible Elements");
+			throw new ArgumentException("Pool must contain more elements than the number specified in Visible Elements");
 		}
 		
 		internalPool = new PoolElement[pool.Length];

@@ -242,7 +242,7 @@ public class Player : StateMachineBase
 		{
 			currentState = PlayerStates.Hopping;
 		}
-		else if(!currentState.Equals(PlayerStates.Hopping) && !currentState.Equals(PlayerStates.Taumel) && cc.isGrounded)
+		else if(!currentState.Equals(PlayerStates.Hopping) && !currentState.Equals(PlayerStates.Taumel) && !currentState.Equals(PlayerStates.AutoMove) && !currentState.Equals(PlayerStates.RemoteControlled) && cc.isGrounded)
 		{
 			currentState = PlayerStates.Jumping;
 			if(gm.sm)
@@ -888,10 +888,11 @@ public class Player : StateMachineBase
 		float percent = (base.gameObject.transform.position.x - autoMoveStart) / totalLength;
 		
 		_moveDirection = Vector3.Lerp(runtimeDashforce, Vector3.zero, percent/2 );
-		cc.Move(_moveDirection*Time.deltaTime);
 
+		// While the run is active LateUpdate moves the runner by _moveDirection.
 		if (!isRunning)
 		{
+			cc.Move(_moveDirection*Time.deltaTime);
 			thecamera.DoCameraUpdate();
 		}
 	}

@@ -146,8 +146,13 @@ public class RoofRunnerChar : MonoBehaviour
 		moveDirection = Vector3.zero;
 		grounded = false;
 		jumping = false;
+		if (sliding)
+		{
+			CancelSlide();
+		}
 		sliding = false;
 		dashing = false;
+		dashdurationtimer = 0f;
 		running = false;
 		dashavailable = true;
 	}

@@ -112,10 +112,10 @@ public sealed class Shell : MonoBehaviour {
 			if (AlertViewEvent != null) {
 				AlertViewEvent(this, eventArgs as EventArgs);
 			}
-		}		
 
-		// Runs even with no alert shown, restoring the last stored time scale.
-		Time.timeScale = storedTimescale;
+			// Restores the time scale stored when the alert was shown.
+			Time.timeScale = storedTimescale;
+		}		
 	}
 	
 	/// <summary>

@@ -14,8 +14,8 @@ public class SoundMachine : MonoBehaviour {
 	public float fadeTime = 2.0f;
 	public AudioClip[] music = new AudioClip[2];
 	public float[] musicvolume = new float[2];
-	public AudioClip[] sfx = new AudioClip[15];
-	public float[] sfxvolume = new float[15];
+	public AudioClip[] sfx = new AudioClip[16];
+	public float[] sfxvolume = new float[16];
 
 	public enum Fade {In,Out}
 

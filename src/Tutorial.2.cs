@@ -76,6 +76,8 @@ public sealed class Tutorial {
           if(!follUpRunning){
             buttonAction = ((str) => {
               DeactivateTutorial(tutId);
+              // An inactive next id shows nothing, so the current alert is closed first.
+              HideTutorial();
               this.ShowTutorial(followups);
             });
           } else {

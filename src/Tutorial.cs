@@ -147,8 +147,8 @@ public class TutorialBoxReset : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            // The segment passes only if every pickup graphic's renderer is disabled, which means
-            // all were collected.
+            // The segment passes only if every box graphic's renderer is still enabled: a stumble
+            // into a box hides it, a hop keeps it.
             bool removed = true;
 
             for (int i = 0; i < pickupgraphic.Length; i++)
@@ -409,6 +409,6 @@ public class TutorialUseDope : MonoBehaviour {
         // WaitForSeconds uses scaled time, so the delay lasts longer in real time under the
         // narcotic's slower time scale.
         yield return new WaitForSeconds(time);
-        dopeGraphic.SetActiveRecursively(false);
+        dopeGraphic.SetActiveRecursively(true);
     }
 }

@@ -60,6 +60,8 @@ public class JobsMenuTests : GameTest
 	[Fact]
 	public void J03_TutorialAlerts_SlowTimeAndAreShownUntilOkOnce()
 	{
+		Shell.Instance.HideAlertView();
+		Assert.Equal(1f, UnityEngine.Time.timeScale);
 		Do("tap", "press Name", "type emil", "press Ok");
 		Assert.Contains("Headline: WELCOME", Until("alertview:"));
 		Assert.True(UnityEngine.Time.timeScale < 0.01f);
@@ -73,6 +75,13 @@ public class JobsMenuTests : GameTest
 		Assert.Equal(0, PlayerPrefs.GetInt("TUTORIAL_13_KEY", 1));
 		Assert.DoesNotContain("alertview:", Do("press Back"));
 		Assert.DoesNotContain("alertview:", Restart() + Until("screen: Main"));
+
+		// A chain whose next tip was seen before ends with the OK of the current one.
+		PlayerPrefs.SetInt("TUTORIAL_16_KEY", 0);
+		Tutorial.Instance.InitPlayerPrefs();
+		Assert.Contains("Headline: QUIZ", Do("press Quiz", "press Play"));
+		Assert.DoesNotContain("alertview:", Do("press Ok"));
+		Assert.Equal(1f, UnityEngine.Time.timeScale);
 	}
 
 	[Fact]

@@ -104,6 +104,7 @@ public class JobsMoreTests : GameTest
 		Assert.Equal(practice, seen.Where(t => !t.Contains("Tap to")).Select(t => t.Substring(13)).Distinct());
 		foreach (string shown in new[] { "Tutorial Sliding", "Tutorial Dashing", "reward: great", "Strikes: *", "banner: Amphetamine | Top speed!" })
 			Assert.Contains(shown, log.ToString());
+		Assert.NotNull(GameObject.Find("Pill"));
 		s = Press("End");
 		Assert.Contains("screen: Main", s);
 		Assert.False(Settings.Instance.ShowLiveTutorial);
@@ -123,6 +124,16 @@ public class JobsMoreTests : GameTest
 		Assert.Contains("music: RunMusic 1.0", Do("wait 1.5"));
 		Assert.Contains("sound: Jump", Do("tap"));
 		Assert.Contains("sound: Land", Until("sound: Land", 3));
+		// Without a sound machine a banner and the dope animation still play and give the time back.
+		GameManager gm = GameManager.Instance;
+		gm.sm = GameObject.Find("Alert_Generic").GetComponent<AlertGeneric>().sm = null;
+		gm.ShowInGameHighscoreAlert();
+		Do("wait 2.5");
+		Assert.Equal(1f, UnityEngine.Time.timeScale);
+		gm.StartCoroutine(gm.PlayDopeAnimation(new EPO()));
+		Do("wait 2.5");
+		Assert.Equal(1f, UnityEngine.Time.timeScale);
+		Assert.True(Player.Instance.IsOnEPO);
 		Until("screen: GameResults", 60);
 		Assert.Contains("music: RunMusic 0.0", Do("wait 1.5"));
 		Press("Quit");
@@ -139,9 +150,12 @@ public class JobsMoreTests : GameTest
 		Assert.Matches(@"speed 2[0-9.]+ air dashing", Do("char dash"));
 		Assert.Contains("dash in", Do("wait 4.6"));
 		Assert.Contains("dash ready", Do("wait 0.8"));
+		Do("char slide", "wait 1", "char reset", "wait 0.5");
+		Assert.Equal(1f, Scene.RoofRunner.transform.localScale.y);
 		Do("char slide");
 		Assert.Equal(0.5f, Scene.RoofRunner.transform.localScale.y);
-		Assert.DoesNotContain("sliding", Do("wait 3.1"));
+		Assert.Contains("sliding", Do("wait 2.5"));
+		Assert.DoesNotContain("sliding", Do("wait 0.6"));
 		Assert.Equal(1f, Scene.RoofRunner.transform.localScale.y);
 		Assert.InRange(Num(Do("char stumble"), @"speed ([\d.]+)"), 4.8f, 7.5f);
 		Scene.RoofRunner.awaitingHopInput = true;

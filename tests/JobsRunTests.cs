@@ -57,9 +57,7 @@ public class JobsRunTests : GameTest
 		Assert.Contains("look Runner" + looks[d], s);
 		if (d == 3) Assert.Contains("timescale 0.75", s);
 		Pilot(new IDope[] { new Amphetamine(), new Anabolika(), new EPO(), new Narcotic() }[d].GetTimeDope() - 3f);
-		EngineHost.KeepPace = true;
 		s = Pilot(25, x => !x.Contains("look Runner"));
-		EngineHost.KeepPace = false;
 		Assert.Contains("run: Game", s);
 		Assert.DoesNotContain("look Runner", s);
 		Assert.DoesNotContain("timescale", s);
@@ -81,7 +79,10 @@ public class JobsRunTests : GameTest
 		foreach (IPowerUp pu in new IPowerUp[] { new PULead(), new PUClearTrack(), new PUTopLevelBridge(), new PUAutodashBoost() }) PUManager.Instance.CHEAT_ADD_PU(pu);
 		string s = StartRun("Lead");
 		Assert.Contains("banner: POWER-UP | HEAD START! | PU_Icon_Lead", s);
-		Until("Game AutoMove");
+		float x = Num(Until("Game AutoMove"), @"at ([\d.]+),");
+		s = Do("wait 0.3");
+		Assert.Contains("Game AutoMove", s);
+		float lead = Num(s, @"at ([\d.]+),") - x;
 		s = Until("Game Running");
 		Assert.True(Num(s, @"Distance: (\d+)") >= 300, s);
 		Assert.True(Num(s, @"TimeBar: (\d+)") >= 365, s);
@@ -103,7 +104,9 @@ public class JobsRunTests : GameTest
 		s = Do("wait 0.5", "press Consume");
 		Assert.Contains("banner: POWER-UP | BRIDGE AHEAD! | PU_Icon_TopLevelBridge", s);
 		Assert.Contains("Game RemoteControlled", s);
-		s = Until("Game Running");
+		string taps = "";
+		for (int i = 0; i < 100 && !s.Contains("Game Running"); i++) taps += s = Do("tap", "wait 0.1");
+		Assert.DoesNotContain("Game Jumping", taps);
 		Assert.True(Num(s, @"at ([\d.]+),") > 150 && Num(s, @",([\d.]+)") > 10.5f, s);
 		Do("press Pause");
 		Press("Quit");
@@ -113,7 +116,10 @@ public class JobsRunTests : GameTest
 		s = Pilot(40, x => x.Contains("AUTODASH"));
 		Assert.Contains("banner: POWER-UP | AUTODASH! | PU_Icon_AutodashBoost", s);
 		Assert.InRange(Num(s, @"Distance: (\d+)"), 500, 520);
-		Until("Game AutoMove");
+		x = Num(Until("Game AutoMove"), @"at ([\d.]+),");
+		s = Do("wait 0.3");
+		Assert.Contains("Game AutoMove", s);
+		Assert.InRange(Num(s, @"at ([\d.]+),") - x, 0.7f * lead, 1.3f * lead);
 		s = Until("Game Running");
 		Assert.True(Num(s, @"Distance: (\d+)") >= 750, s);
 	}

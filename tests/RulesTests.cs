@@ -2,9 +2,7 @@
 // quiz pool, power-up inventory, object pool, training pickup weighting, touch gestures and locks, query string.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
-using System.Threading;
 using PowerUp;
 using UnityEngine;
 using Xunit;
@@ -109,19 +107,19 @@ public class RulesTests : GameTest
 	}
 
 	[Fact]
-	public void Dopes_ApplyTheirEffectAndComeDownOnTimersThenRaiseCameDown()
+	public void Dopes_ApplyTheirEffectAndComeDownInGameTimeThenRaiseCameDownOnTheMainThread()
 	{
 		RegisterAndGoToMain("YVONNE");
 		StartRun();
 		IDope[] dopes = { new Amphetamine(), new Narcotic(), new Anabolika(), new EPO() };
 		Attributes[] a = new Attributes[4], lt = new Attributes[4];
-		CountdownEvent done = new CountdownEvent(4);
+		List<int> cameDownOn = new List<int>();
 		for (int i = 0; i < 4; i++)
 		{
 			a[i] = new Attributes();
 			lt[i] = new Attributes();
 			dopes[i].ApplyDope(ref a[i], ref lt[i]);
-			dopes[i].CameDownEvent += (s, e) => done.Signal();
+			dopes[i].CameDownEvent += (s, e) => { lock (cameDownOn) cameDownOn.Add(Environment.CurrentManagedThreadId); };
 		}
 		Assert.Equal(new[] { 9f, 2.8f }, new[] { a[0].Speed, lt[0].Speed });
 		Assert.Equal(new[] { 9f, 2.75f, 0.75f }, new[] { a[1].Agility, lt[1].Agility, UnityEngine.Time.timeScale });
@@ -131,16 +129,17 @@ public class RulesTests : GameTest
 		Attributes week = Settings.Instance.LoadCurrentGameWeekAttributes();
 		Assert.Equal(new[] { 2.8f, 2.75f, 2.7f, 2.5f }, new[] { week.Speed, week.Agility, week.Reaction, week.Stamina }.Select(v => (float)Math.Round(v, 4)));
 
-		Stopwatch clock = Stopwatch.StartNew();
+		float start = UnityEngine.Time.time;
 		foreach (IDope d in dopes) d.ComeDown();
-		Thread.Sleep(2600);
+		while (UnityEngine.Time.time - start < 2.6f) Do("wait 0.05");
 		Assert.InRange(a[0].Speed, 3.5f, 8f);
 		Assert.Equal(2f, a[1].Agility);
 		Assert.Equal(1f, a[2].Reaction, 4);
 		Assert.Equal(1.5f, a[3].Stamina);
 		Assert.False(Player.Instance.IsOnAnabolika || Player.Instance.IsOnEPO);
-		Assert.True(done.Wait(5000));
-		Assert.True(clock.ElapsedMilliseconds >= 4900);
+		Assert.Equal(3, cameDownOn.Count);
+		while (UnityEngine.Time.time - start < 5.3f) Do("wait 0.05");
+		Assert.Equal(Enumerable.Repeat(Environment.CurrentManagedThreadId, 4), cameDownOn);
 		Assert.Equal(2.5f, a[0].Speed);
 	}
 
