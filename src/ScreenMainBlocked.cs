@@ -20,11 +20,15 @@ public class ScreenMainBlocked : AbstractScreen
 		blockedSS.text = "60S";
 		blockedSS.Commit();
 		blockedSS.gameObject.active = false;
+		// An earlier final minute hid these.
+		blockedDD.gameObject.active = true;
+		blockedHH.gameObject.active = true;
+		blockedMM.gameObject.active = true;
 
 		double blockedUntilUnixTime = Settings.Instance.UserBlockedUntilTime;
 		blockedUntil = ServerManager.DateTimeFromUnixTimestampSeconds(blockedUntilUnixTime);
-		// Compared with local time, so the converted block end must be in local time too.
-		TimeSpan delta = blockedUntil - System.DateTime.Now;
+		// The block end is in UTC, so it is compared with UTC now.
+		TimeSpan delta = blockedUntil - System.DateTime.UtcNow;
 		UpdateTime(delta);
 		runUpdate=true;
 	}
@@ -38,7 +42,7 @@ public class ScreenMainBlocked : AbstractScreen
 	{
 		if (runUpdate)
 		{
-			TimeSpan delta = blockedUntil - System.DateTime.Now;
+			TimeSpan delta = blockedUntil - System.DateTime.UtcNow;
 			// Redraws only when the seconds part changes, about once per second.
 			if (lastSeconds != delta.Seconds)
 			{

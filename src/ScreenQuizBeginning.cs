@@ -22,7 +22,7 @@ public class ScreenQuizBeginning : AbstractScreen
 		fans.Commit();
 
 		if(Settings.Instance.UserBlocked){
-			penalty.text = ServerManager.DateTimeFromUnixTimestampSeconds(Settings.Instance.UserBlockedUntilTime).ToString();
+			penalty.text = ServerManager.DateTimeFromUnixTimestampSeconds(Settings.Instance.UserBlockedUntilTime).ToLocalTime().ToString();
 		}else{
 			penalty.text ="--";
 		}

@@ -56,9 +56,8 @@ public class ScreenQuizResult : AbstractScreen
 
 		Vector2 dimensions = barEducationImprovement.dimensions;
 		if (Quiz.Instance.Score > 0) {
-			// The division is done in ints, so e.g. 5 / 3 gives 1 and 3 / 5 gives 0 before the
-			// clamp to 1.
-			dimensions.x = Mathf.Lerp(BAR_SMALL_MIN, BAR_SMALL_MAX, Mathf.Min(1.0f, (float) (Settings.Instance.QuizHighestCombo / Quiz.Instance.Score)));
+			// The ratio is clamped to 1, e.g. 3 / 5 gives 0.6 and 5 / 3 gives 1.
+			dimensions.x = Mathf.Lerp(BAR_SMALL_MIN, BAR_SMALL_MAX, Mathf.Min(1.0f, (float) Settings.Instance.QuizHighestCombo / Quiz.Instance.Score));
 		} else {
 			dimensions.x = BAR_SMALL_MIN;
 		}

@@ -10,6 +10,7 @@ public class ScreenRegister : AbstractScreen
 
 	private string userName;
 	private TouchScreenKeyboard keyboard;
+	private bool registering;
 
 	override public void InitScreen (UI ui)
 	{
@@ -49,7 +50,9 @@ public class ScreenRegister : AbstractScreen
 		// Names are checked after trimming, so leading and trailing spaces do not count toward the
 		// 3 to 30 limit.
 		if (userName.Length>=3 && userName.Length<=30) {
-			// register
+			// register, once until the server has answered
+			if (registering) return;
+			registering = true;
 			ServerManager.Instance.UserCreated += OnUserCreated;
 			ServerManager.Instance.UserCreationFailed += OnUserCreationFailed;
 			ServerManager.Instance.CreateUserFromRegistration (userName);
@@ -74,6 +77,7 @@ public class ScreenRegister : AbstractScreen
 	{
 		ServerManager.Instance.UserCreated -= OnUserCreated;
 		ServerManager.Instance.UserCreationFailed -= OnUserCreationFailed;
+		registering = false;
 
 		// Fresh scores are requested before the main menu opens.
 		ServerManager.Instance.LoadScores (HighscoreType.None);
@@ -85,6 +89,7 @@ public class ScreenRegister : AbstractScreen
 	{
 		ServerManager.Instance.UserCreated -= OnUserCreated;
 		ServerManager.Instance.UserCreationFailed -= OnUserCreationFailed;
+		registering = false;
 		print (sender);
 		print (e);
 	}

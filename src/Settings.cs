@@ -381,7 +381,7 @@ public bool UserBlocked{
 	get{
         if(this._userBlocked == 1)
         {
-            if(ServerManager.DateTimeFromUnixTimestampSeconds(this._userBlockedUntilTime).CompareTo(DateTime.Now) > 0){
+            if(ServerManager.DateTimeFromUnixTimestampSeconds(this._userBlockedUntilTime).CompareTo(DateTime.UtcNow) > 0){
                 return true;
             } else {
                 this.CleanUserBlock();

@@ -282,11 +282,11 @@ public class ServerManager : MonoBehaviour
 		};
 		yield return StartCoroutine(PostToServer(url, form, dlgt));
 
-		if (response != null && response.Length > 0)
+		Dictionary<string, object> dict = null;
+		if (response != null && response.Length > 0) dict = Json.Deserialize(response) as Dictionary<string, object>;
+		// Only an answer carrying an "id" is a success; an error answer fails as no answer does.
+		if (dict != null && dict.ContainsKey("id"))
 		{
-			Dictionary<string, object> dict = Json.Deserialize(response) as Dictionary<string, object>;
-			
-			// Any non-empty response is read as success and must carry an "id".
 			Settings.Instance.UserId = Convert.ToInt32(dict["id"]);
 			Settings.Instance.UserNickname = nickname;
 			
@@ -325,12 +325,12 @@ public class ServerManager : MonoBehaviour
 		};
 		yield return StartCoroutine(PostToServer(url, form, dlgt));
 
-		if (response != null && response.Length > 0)
+		Dictionary<string, object> dict = null;
+		if (response != null && response.Length > 0) dict = Json.Deserialize(response) as Dictionary<string, object>;
+		// Set only on an answer with the ranks. A failure or an error answer leaves the flag and
+		// both ranks untouched.
+		if (dict != null && dict.ContainsKey("rank_global"))
 		{
-			Dictionary<string, object> dict = Json.Deserialize(response) as Dictionary<string, object>;
-			
-			// Set only on a non-empty response. A failure leaves the flag and both ranks
-			// untouched.
 			Settings.Instance.AtLeastOneScoreSubmitted = true;
 			ScoreManager.Instance.GlobalRank = Convert.ToInt32(dict["rank_global"]);
 			ScoreManager.Instance.LocalRank = Convert.ToInt32(dict["rank"]);
@@ -425,7 +425,8 @@ public class ServerManager : MonoBehaviour
 	{
 		UserCreated -= OnUserCreatedFromUpdateUserBlock;
 		UserCreationFailed -= OnUserCreationFailedFromUpdateUserBlock;
-		UpdateUserBlock();
+		// Offline the nickname is kept as prepared again, and a retry would register it once more.
+		if (!Settings.Instance.HasPreparedUser) UpdateUserBlock();
 	}
 
 	private void OnUserCreationFailedFromUpdateUserBlock(object sender, EventArgs e)
@@ -556,7 +557,7 @@ public class ServerManager : MonoBehaviour
 
 	public static double GetCurrentUnixTimestampSeconds()
 	{
-		return (DateTime.Now - UnixEpoch).TotalSeconds;
+		return (DateTime.UtcNow - UnixEpoch).TotalSeconds;
 	}
 
 	/// <summary>

@@ -16,19 +16,19 @@ using Xunit;
 public abstract class GameTest
 {
 	static readonly HttpClient http = new HttpClient();
-	static readonly string server;
+	protected static readonly string server;
 	protected Driver driver;
 
 	static GameTest()
 	{
 		server = GameServer.Start(0).BaseUrl;
-		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 		UnityEngine.Debug.Enabled = false;
 	}
 
 	protected GameTest()
 	{
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
 		EngineHost.KeepPace = false;
 		EngineHost.Reset();
 		PlayerPrefs.DeleteAll();

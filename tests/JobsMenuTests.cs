@@ -38,6 +38,12 @@ public class JobsMenuTests : GameTest
 		Assert.Contains("alert: Error | Your name must have at least 3 characters. [OK]", Do());
 		Do("alert OK", "press Name", "type " + new string('x', 31), "press Ok");
 		Assert.Contains("Your name must not have more than 30 characters.", Do());
+		// The stand-in answers an unknown path with an error, as the server does a request it rejects.
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server + "player/");
+		Do("alert OK", "press Name", "type erik", "press Ok");
+		Assert.Contains("alert: ERROR | Sorry, a server error occured. Please try again later. [OK]", Until("alert:"));
+		Assert.Equal(-1, Settings.Instance.UserId);
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server);
 		Do("alert OK", "offline", "press Name", "type dora", "press Ok");
 		Until("screen: Main");
 		Assert.True(Settings.Instance.HasPreparedUser);

@@ -174,7 +174,7 @@ public class JobsRunTests : GameTest
 		Assert.Contains("screen: MainBlocked", Until("screen: MainBlocked", 10));
 		Assert.True(Settings.Instance.UserBlocked);
 		DateTime until = ServerManager.DateTimeFromUnixTimestampSeconds(Settings.Instance.UserBlockedUntilTime);
-		Assert.InRange((until - DateTime.Now).TotalDays, 4.99, 5.01);
+		Assert.InRange((until - DateTime.UtcNow).TotalDays, 4.99, 5.01);
 		Assert.Equal(until.ToString("yyyy-MM-dd HH:mm:ss"), Get("player/" + Settings.Instance.UserId + "/").GetProperty("banned_until").GetString());
 	}
 

@@ -56,10 +56,22 @@ public class RulesTests : GameTest
 	public void Block_LastsFiveDaysFlushesScoresAndEndsWhenDeductedAway()
 	{
 		Settings s = Settings.Instance;
+		// Registered offline: the player waits for the server until the app is online again.
+		Do("offline", "tap", "press Name", "type nina", "press Ok");
+		Until("screen: Main");
 		s.SaveOfflineScore(new OfflineScore { Score = 50, Timestamp = 1 });
 		ScoreManager.Instance.GlobalRank = 5;
-		double now = ServerManager.GetCurrentUnixTimestampSeconds();
-		s.BlockUser();
+		// The device's zone is not UTC; the block is counted in Unix time all the same.
+		Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+		TimeZoneInfo.ClearCachedData();
+		double now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0;
+		try { s.BlockUser(); }
+		finally
+		{
+			Environment.SetEnvironmentVariable("TZ", null);
+			TimeZoneInfo.ClearCachedData();
+		}
+		Assert.True(s.HasPreparedUser);
 		Assert.True(s.UserBlocked);
 		Assert.InRange(s.UserBlockedUntilTime - now, 432000, 432001);
 		Assert.Null(s.LoadOfflineScore());
