@@ -21,6 +21,9 @@ public abstract class GameTest
 
 	static GameTest()
 	{
+		// Server answers come on pool threads while a test blocks one and steps frames on another; without
+		// spare threads an answer can wait past the game's timeout, which counts in frame time.
+		ThreadPool.SetMinThreads(16, 16);
 		server = GameServer.Start(0).BaseUrl;
 		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
 		UnityEngine.Debug.Enabled = false;
