@@ -150,7 +150,8 @@ public class RulesTests : GameTest
 		Assert.Equal(1.5f, a[3].Stamina);
 		Assert.False(Player.Instance.IsOnAnabolika || Player.Instance.IsOnEPO);
 		Assert.Equal(3, cameDownOn.Count);
-		while (UnityEngine.Time.time - start < 5.3f) Do("wait 0.05");
+		for (int i = 0; i < 200 && cameDownOn.Count < 4; i++) Do("wait 0.05");
+		Assert.True(UnityEngine.Time.time - start >= 4.9f);
 		Assert.Equal(Enumerable.Repeat(Environment.CurrentManagedThreadId, 4), cameDownOn);
 		Assert.Equal(2.5f, a[0].Speed);
 	}
