@@ -35,14 +35,14 @@ public virtual void ApplyDope(ref Attributes attributes, ref Attributes longtime
 
 public void ComeDown(){
     this.comedownTimer = this._timeComedown;
-    GameManager.Instance.StartCoroutine(OnTimedEvent());
+    GameManager.Instance.StartCoroutine(TickComeDown());
 }
 
 /// <summary>
 /// Ticks as a coroutine of the game manager, in scaled seconds, so DecreaseEffect and CleanUp run
 /// on the Unity main thread with the game code they change.
 /// </summary>
-private IEnumerator OnTimedEvent(){
+private IEnumerator TickComeDown(){
     do {
         yield return new WaitForSeconds(CD_INTERVAL_TIME);
         this.comedownTimer -= CD_INTERVAL_TIME;

@@ -37,23 +37,23 @@ public class AlertGeneric : MonoBehaviour {
         StartCoroutine(PlayAlertAnimation(title, text));
     }
 
-    public void Show(PowerUp.IPowerUp puIcon)
+    public void Show(PowerUp.IPowerUp powerUp)
     {
 		
         // Type names are assumed to start with "PowerUp.PU". The remainder keys both the
         // localization string and the icon sprite.
-        string puIconName = puIcon.GetType().ToString().Remove(0, "PowerUp.PU".Length);
+        string puIconName = powerUp.GetType().ToString().Remove(0, "PowerUp.PU".Length);
         string title = Localization.LocalizationManager.getLocalizedString("3b_Apply_PU_Title");
 		string text = Localization.LocalizationManager.getLocalizedString("3g_PU_" + puIconName + "_Title");
-		Show(title, text, puIcon);
+		Show(title, text, powerUp);
     }
 
-    public void Show(string title, string text, PowerUp.IPowerUp puIcon)
+    public void Show(string title, string text, PowerUp.IPowerUp powerUp)
     {
-        string puIconName = puIcon.GetType().ToString().Remove(0, "PowerUp.PU".Length);
+        string puIconName = powerUp.GetType().ToString().Remove(0, "PowerUp.PU".Length);
 		
-        tk2dSlicedSprite iconTextObj = GenericIcon.transform.FindChild("Foreground").GetComponent<tk2dSlicedSprite>();
-        iconTextObj.spriteId = iconTextObj.GetSpriteIdByName("PU_Icon_" + puIconName);
+        tk2dSlicedSprite iconSprite = GenericIcon.transform.FindChild("Foreground").GetComponent<tk2dSlicedSprite>();
+        iconSprite.spriteId = iconSprite.GetSpriteIdByName("PU_Icon_" + puIconName);
 		
         GenericIcon.SetActive(true);
 		
@@ -75,7 +75,7 @@ public class AlertGeneric : MonoBehaviour {
         Time.timeScale = 0.0001f;
         yield return new WaitForEndOfFrame();
 		
-        if ((bool)sm)
+        if (sm)
         {
             sm.MusicTrack.volume = 0.2f;
             sm.StartExternalSoundPlay(4);
@@ -86,7 +86,7 @@ public class AlertGeneric : MonoBehaviour {
         yield return new WaitForSeconds(animation["Baranimation"].length * Time.timeScale);        
 
         Time.timeScale = timeScaleStore;
-        if ((bool)sm)
+        if (sm)
         {
             sm.MusicTrack.volume = 1f;
         }

@@ -32,17 +32,17 @@ public class DopeIndicator : MonoBehaviour
         // Dope.None makes this a no-op, so the indicator keeps whatever it showed before.
         if(currentDope != DopePickup.Dope.None)
         {
-            foreach(GameObject gameObject in dopes)
+            foreach(GameObject dopeObject in dopes)
             {
-                gameObject.SetActiveRecursively(false);
+                dopeObject.SetActiveRecursively(false);
             }
             // The dopes array is indexed by enum value minus one, so its order must match the Dope
             // enum, starting after None.
             dopes[(int)currentDope-1].SetActiveRecursively(true);
 
-            foreach(GameObject gameObject in spikes)
+            foreach(GameObject spike in spikes)
             {
-                gameObject.SetActiveRecursively(true);
+                spike.SetActiveRecursively(true);
             }
 
             // The key is built from the enum's integer value; the upper-cased enum name is used
@@ -56,14 +56,14 @@ public class DopeIndicator : MonoBehaviour
 
 	public void Disable()
 	{
-        foreach(GameObject gameObject in dopes)
+        foreach(GameObject dopeObject in dopes)
         {
-            gameObject.SetActiveRecursively(false);
+            dopeObject.SetActiveRecursively(false);
 		}
 		
-		foreach(GameObject gameObject in spikes)
+		foreach(GameObject spike in spikes)
 		{
-		    gameObject.SetActiveRecursively(false);
+		    spike.SetActiveRecursively(false);
 		}
 
         dopeName.text = string.Empty;

@@ -5,7 +5,7 @@ using System.Collections;
 public class Game: GenericGame
 {
 	
-	private const float TIME_BOUNUS = 1.5f;
+	private const float TIME_BONUS = 1.5f;
 	private const float RUNNING_TIME = 30f;	
 	private const int TIMEBAR_MAX_X = 373;
 	
@@ -124,7 +124,7 @@ public class Game: GenericGame
 	/**************************************************** Time ***************************************************/
 	
 	public void AddTimeBonus() {
-		timeRemaining += TIME_BOUNUS;
+		timeRemaining += TIME_BONUS;
 		// A bonus never pushes time past the full run length, so the bar never grows wider than
 		// TIMEBAR_MAX_X.
 		timeRemaining = Mathf.Min(timeRemaining, RUNNING_TIME);
@@ -148,9 +148,8 @@ public class Game: GenericGame
 	
 	public override void GameOver(float finalDistance) {
 		
-		var randomNumber = Random.Range(0, 100);
 		// Gives about a 15% chance of a doping test (values 0 to 14 of 0 to 99).
-		var willHaveTest = randomNumber < 15;
+		var willHaveTest = Random.Range(0, 100) < Settings.DOPING_CHECK_PROBABILITY;
 
 		lastrundistance = finalDistance;
 
@@ -194,13 +193,13 @@ public class Game: GenericGame
 	
 	private void UpdateDistance(float dist) {
 		
-		string dist3El = dist.ToString("000000");
+		string paddedDistance = dist.ToString("000000");
 		
 		for(int i = 0; i < distanceChars.Length; i++) {
 			// Digits are written in reverse, so distanceChars[0] shows the last character of the
 			// padded string. Zero-padding to six digits keeps the string at least six long, so up
 			// to six slots stay in range (e.g. 42 gives "000042" and slot 0 shows "2").
-			distanceChars[i].text = dist3El[(distanceChars.Length - 1) - i].ToString();
+			distanceChars[i].text = paddedDistance[(distanceChars.Length - 1) - i].ToString();
 			distanceChars[i].Commit();
 		}
 		
@@ -222,10 +221,10 @@ public class Game: GenericGame
 		// The marker is placed only once a score has been submitted and the current score is above
 		// 30; otherwise it is parked off screen.
 		if(Settings.Instance.AtLeastOneScoreSubmitted && ScoreManager.Instance.CurrentScore > 30) {
-			Vector3 pos3 = gm.highscoreTrackMarker.position;
-			pos3.x = 1.5196f + ScoreManager.Instance.CurrentScore;
-			pos3.y = 0.0f;
-   			gm.highscoreTrackMarker.position = pos3;
+			Vector3 markerPosition = gm.highscoreTrackMarker.position;
+			markerPosition.x = 1.5196f + ScoreManager.Instance.CurrentScore;
+			markerPosition.y = 0.0f;
+   			gm.highscoreTrackMarker.position = markerPosition;
 
 		} else {
 			Debug.Log("No scores submitted / recieved yet");

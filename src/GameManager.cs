@@ -148,7 +148,7 @@ public class GameManager : MonoBehaviour
 							// tap on this frame.
 							isSwipe = dirMagnitude > swipeSpeed;
                         	
-							if(dirMagnitude > swipeSpeed * 1f) {													
+							if(dirMagnitude > swipeSpeed) {													
 								touchisready = false;
 								evalTouchNow = true;
 							}
@@ -179,15 +179,15 @@ public class GameManager : MonoBehaviour
 					if(!isSwipe && tutoriallock >= 1) {
 	                    float tapX = Input.touches[0].position.x / Screen.width;
 	                    float tapY = Input.touches[0].position.y / Screen.height;
-	                    // sizkor rescales the corner tap zones by aspect ratio relative to 3:2. At
+	                    // aspectCorrection rescales the corner tap zones by aspect ratio relative to 3:2. At
 	                    // 16:9 it is about 1.185.
-	                    float sizkor = 0.6666f * (Screen.width*1f / (Screen.height*1f));
+	                    float aspectCorrection = 0.6666f * (Screen.width*1f / (Screen.height*1f));
 	                    if(_gameType == Type.Game) {
 	                        // In the main game a tap in the top-right corner does nothing. A tap
 	                        // in the bottom-left corner jumps only when no dope is stored.
-	                        if(tapX > 0.83f / sizkor && tapY > 0.76f) {
+	                        if(tapX > 0.83f / aspectCorrection && tapY > 0.76f) {
 	                            //do nothing
-	                        } else if(tapX < 0.2f * sizkor && tapY < 0.2f) {                    
+	                        } else if(tapX < 0.2f * aspectCorrection && tapY < 0.2f) {                    
 	                            if((_game as Game).HasDopeStored == false) {
 	                                player.Jump();
 	                            }
@@ -228,7 +228,7 @@ public class GameManager : MonoBehaviour
             if(puAutoDashBoostActive) {
                 // The auto-dash boost fires once, at the first frame the distance passes 500. The
                 // flag is cleared first, so it does not re-trigger.
-                if(Distance > 500f) {
+                if(Distance > PUSettings.AUTO_DASH_BOOST_TRIGGER) {
                     puAutoDashBoostActive = false;
                     ApplyPUAutoDashBoost();
                 }
@@ -547,22 +547,22 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < Backgrounds1.Length; ++i)
         {
             // Each mode's texture arrays are indexed 0 to 3: layers 1, 2 and 3, then Background4.
-            Backgrounds1[i].material.mainTexture = (Texture)dayTextures[0] as Texture;
+            Backgrounds1[i].material.mainTexture = dayTextures[0];
         }
 
         for (int i = 0; i < Backgrounds2.Length; ++i)
         {
-            Backgrounds2[i].material.mainTexture = (Texture)dayTextures[1] as Texture;
+            Backgrounds2[i].material.mainTexture = dayTextures[1];
         }
 
         for (int i = 0; i < Backgrounds3.Length; ++i)
         {
-            Backgrounds3[i].material.mainTexture = (Texture)dayTextures[2] as Texture;
+            Backgrounds3[i].material.mainTexture = dayTextures[2];
         }
 
         TwoSuns[0].enabled = true;
         TwoSuns[1].enabled = false;
-        Background4.material.mainTexture = (Texture)dayTextures[3] as Texture;
+        Background4.material.mainTexture = dayTextures[3];
         
         if (player)
         {
@@ -572,20 +572,20 @@ public class GameManager : MonoBehaviour
 
     public void  SwitchToDawn() {
         for (int i = 0; i < Backgrounds1.Length; ++i) {
-            Backgrounds1[i].material.mainTexture = (Texture)dawnTextures[0] as Texture;
+            Backgrounds1[i].material.mainTexture = dawnTextures[0];
         }
 
         for (int i = 0; i < Backgrounds2.Length; ++i) {
-            Backgrounds2[i].material.mainTexture = (Texture)dawnTextures[1] as Texture;
+            Backgrounds2[i].material.mainTexture = dawnTextures[1];
         }
 
         for (int i = 0; i < Backgrounds3.Length; ++i) {
-            Backgrounds3[i].material.mainTexture = (Texture)dawnTextures[2] as Texture;
+            Backgrounds3[i].material.mainTexture = dawnTextures[2];
         }
 
         TwoSuns[0].enabled = false;
         TwoSuns[1].enabled = true;
-        Background4.material.mainTexture = (Texture)dawnTextures[3] as Texture;
+        Background4.material.mainTexture = dawnTextures[3];
 
         if (player) {
             player.gameObject.transform.localPosition = new Vector3(1.519678f, 12.45384f,0);
@@ -594,20 +594,20 @@ public class GameManager : MonoBehaviour
 
     public void SwitchToTutorial() {
         for (int i = 0; i < Backgrounds1.Length; ++i) {
-            Backgrounds1[i].material.mainTexture = (Texture)trainingTextures[0] as Texture;
+            Backgrounds1[i].material.mainTexture = trainingTextures[0];
         }
 
         for (int i = 0; i < Backgrounds2.Length; ++i) {
-            Backgrounds2[i].material.mainTexture = (Texture)trainingTextures[1] as Texture;
+            Backgrounds2[i].material.mainTexture = trainingTextures[1];
         }
 
         for (int i = 0; i < Backgrounds3.Length; ++i) {
-            Backgrounds3[i].material.mainTexture = (Texture)trainingTextures[2] as Texture;
+            Backgrounds3[i].material.mainTexture = trainingTextures[2];
         }
 
         TwoSuns[0].enabled = false;
         TwoSuns[1].enabled = false;
-        Background4.material.mainTexture = (Texture)trainingTextures[3] as Texture;
+        Background4.material.mainTexture = trainingTextures[3];
 
         if (player) {
             player.gameObject.transform.localPosition = new Vector3(1.519678f, 3.016642f,0);
@@ -652,7 +652,7 @@ public class GameManager : MonoBehaviour
 
         //pause world
         Time.timeScale = 0.0001f;
-        if ((bool)sm)
+        if (sm)
         {
             sm.MusicTrack.volume = 0.2f;
             sm.StartExternalSoundPlay(4);
@@ -664,7 +664,7 @@ public class GameManager : MonoBehaviour
 
         //reset
         Time.timeScale = 1f;
-        if ((bool)sm)
+        if (sm)
         {
             sm.MusicTrack.volume = 1f;
         }
@@ -753,7 +753,7 @@ public class GameManager : MonoBehaviour
 			
 			Debug.Log("done. now starting timer to reset");	
 			// The clear-track effect lasts 20 scaled seconds.
-			Invoke("StopPUClearTrack", 20f);
+			Invoke("StopPUClearTrack", PUSettings.CLEAR_TRACK_TIME);
 		}
 	}
 	
@@ -788,7 +788,7 @@ public class GameManager : MonoBehaviour
 	/// unlike the normal start.
 	/// </summary>
 	private IEnumerator Do_ApplyPULead() {
-        yield return StartCoroutine(PUAutoMovePlayer(300));
+        yield return StartCoroutine(PUAutoMovePlayer(PUSettings.LEAD_METERS));
 		
 		Debug.Log("DONE. Do_ApplyPULead: starting game.");
 		
@@ -808,7 +808,7 @@ public class GameManager : MonoBehaviour
 	
 	private void ApplyPUAutoDashBoostFollow() {
 		interceptionAlert.OnComplete -= ApplyPUAutoDashBoostFollow;
-		StartCoroutine( PUAutoMovePlayer(250) );
+		StartCoroutine( PUAutoMovePlayer(PUSettings.AUTO_DASH_BOOST_METERS) );
 	}
 	
 	/// <summary>

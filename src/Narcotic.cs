@@ -17,11 +17,10 @@ protected override void Init(){
 public override void ApplyDope(ref Attributes attributes, ref Attributes longtimeAttributes){
     base.ApplyDope(ref attributes, ref longtimeAttributes);
     this.runtimeDamagedAttributes.Agility = (this.runtimeDamagedAttributes.Agility - 1);
-    // CD_INTERVAL_TIME (0.25) doubles as the long-term agility loss.
-    this.refLongtimeAttributes.Agility = (this.refLongtimeAttributes.Agility - AbstractDope.CD_INTERVAL_TIME);
+    this.refLongtimeAttributes.Agility = (this.refLongtimeAttributes.Agility - 0.25f);
     
     Attributes currentWeekAttributes = Settings.Instance.LoadCurrentGameWeekAttributes();
-    currentWeekAttributes.Agility = (currentWeekAttributes.Agility - AbstractDope.CD_INTERVAL_TIME);
+    currentWeekAttributes.Agility = (currentWeekAttributes.Agility - 0.25f);
     Settings.Instance.UpdateCurrentGameWeekAttributes(currentWeekAttributes);
     Time.timeScale = NARCOTIC_TIMESCALE;
     this.refAttributes.Agility = 9f;

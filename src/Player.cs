@@ -83,7 +83,7 @@ public class Player : StateMachineBase
 	
 	private Vector3 startPosition;
 	
-	private float moveDirectionYDash;
+	private float jumpLiftSpeed;
 	
 	private bool waslastframeground;
 	
@@ -118,7 +118,7 @@ public class Player : StateMachineBase
 	private bool isGameOver;
 	private string currentDope;
 	private string dopeState;
-	private float deviceMulit;
+	private float deviceMultiplier;
 	private GUIStyle guiStyle;
 	private float lastframez;
 	private int jumpStartFrame;
@@ -142,9 +142,9 @@ public class Player : StateMachineBase
 		
 		// Scales the font from a 480 pixel wide reference, e.g. 960 pixels gives 2.0 and a 24
 		// point font.
-		deviceMulit = Screen.width/480.0f;
+		deviceMultiplier = Screen.width/480.0f;
 		guiStyle = new GUIStyle();
-		guiStyle.fontSize = (int)Mathf.Round(12 * deviceMulit);
+		guiStyle.fontSize = (int)Mathf.Round(12 * deviceMultiplier);
 		
 		for(int i = 0; i < PlayerModels.Length; i++)
 		{
@@ -578,8 +578,8 @@ public class Player : StateMachineBase
 		
 		jumpEndTime = Time.time + JUMP_MAX_DURATION;
 		// Start speed is jumpforce.y / sqrt(1.5), e.g. 15 gives about 12.25.
-		moveDirectionYDash = Mathf.Sqrt((runtimeJumpforce.y*runtimeJumpforce.y)/1.5f);
-		_moveDirection.y = moveDirectionYDash;
+		jumpLiftSpeed = Mathf.Sqrt((runtimeJumpforce.y*runtimeJumpforce.y)/1.5f);
+		_moveDirection.y = jumpLiftSpeed;
 		jumpStartFrame = Time.frameCount;
 		yield return null;
 	}
@@ -601,7 +601,7 @@ public class Player : StateMachineBase
 		// or timed out, jumpEndTime is cleared so holding again gives no more lift.
 		if (Time.time < jumpEndTime && wannaJumpHigher)
 		{
-			_moveDirection.y = moveDirectionYDash;
+			_moveDirection.y = jumpLiftSpeed;
 		}
 		else
 		{
@@ -930,7 +930,7 @@ public class Player : StateMachineBase
 		{
 			if (Time.time < jumpEndTime)
 			{
-				_moveDirection.y = moveDirectionYDash;
+				_moveDirection.y = jumpLiftSpeed;
 			}
 			else
 			{

@@ -3,7 +3,7 @@ using CydaNix;
 
 public class TutorialGame : GenericGame {
 	
-	private const float TIME_BOUNUS = 3f;
+	private const float TIME_BONUS = 3f;
 	private const float RUNNING_TIME = 30f;
 	private const int TIMEBAR_MAX_X = 373;
 	
@@ -42,7 +42,7 @@ public class TutorialGame : GenericGame {
 	
 	public void AddTimeBonus() {
 		// Adds 3 seconds, capped at RUNNING_TIME (30).
-		timeRemaining += TIME_BOUNUS;
+		timeRemaining += TIME_BONUS;
 		timeRemaining = Mathf.Min(timeRemaining, RUNNING_TIME);
 		UpdateTimeBar();
 	} // AddTimeBonus
