@@ -7,7 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Blackboard : MonoBehaviour
 {
-	private ScoreManager sm;
+	private ScoreManager scoreManager;
 	public BlackboardRow[] rows;
 	public tk2dSlicedSprite globalButton, domesticButton;
 	public tk2dTextMesh domesticButtonLabel;
@@ -29,8 +29,7 @@ public class Blackboard : MonoBehaviour
 		// Sorting happens in Awake so rows are ordered before Start registers the board and cleans
 		// it.
 		rows = gameObject.GetComponentsInChildren<BlackboardRow>();
-		System.Collections.IComparer rowNameComp = new RowNameComparer();
-		System.Array.Sort(rows, rowNameComp);
+		System.Array.Sort(rows, new RowNameComparer());
 		domesticButtonLabel.text = Localization.LocalizationManager.getLocalizedString("COUNTRY_AT","AT");
     	domesticButtonLabel.Commit();
 	}
@@ -38,8 +37,8 @@ public class Blackboard : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		sm = ScoreManager.Instance;
-		sm.RegisterBlackboard(this);
+		scoreManager = ScoreManager.Instance;
+		scoreManager.RegisterBlackboard(this);
 		Clean();
 		displayedType = HighscoreType.Global;
 		ScoreManager.Instance.UpdatedScores += new System.EventHandler(UpdateBoard);
@@ -91,24 +90,24 @@ public class Blackboard : MonoBehaviour
 			}
 		}
 
-		int cur, j = 0;
+		int rank, j = 0;
 		for (int i = start; i < scores.Count; i++)
 		{
 			// Domestic lists show the national rank, all others the global rank.
-			cur = displayedType == HighscoreType.Domestic ? scores[i].Rank : scores[i].RankGlobal;
+			rank = displayedType == HighscoreType.Domestic ? scores[i].Rank : scores[i].RankGlobal;
 			// Scores beyond the available rows are dropped.
 			if (j < rows.Length)
-				rows[j++].SetRow(scores[i].Nickname, cur, scores[i].Score);
+				rows[j++].SetRow(scores[i].Nickname, rank, scores[i].Score);
 		}
 	}
 
 	public void UpdateBoard(object sender, System.EventArgs e)
 	{
 		// The cast assumes ScoreManager always raises this event with UpdatedScoresEventArgs.
-		UpdatedScoresEventArgs us = (UpdatedScoresEventArgs)e;
-		UpdateTabButtons(us.Type);
+		UpdatedScoresEventArgs scoresArgs = (UpdatedScoresEventArgs)e;
+		UpdateTabButtons(scoresArgs.Type);
 		Clean();
-		Build(us.Scores);
+		Build(scoresArgs.Scores);
 	}
 
 	public void ShowScores(HighscoreType type)

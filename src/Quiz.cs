@@ -70,9 +70,9 @@ public class Quiz
 	{
 		if (this.questions.Count <= 0)
 		{
-			List<Question> temp = this.answeredQuestions;
+			List<Question> answered = this.answeredQuestions;
 			this.answeredQuestions = this.questions;
-			this.questions = temp;
+			this.questions = answered;
 			
 			this.questions.Shuffle();
 		}

@@ -45,24 +45,24 @@ public class ScreenGameResults : AbstractScreen
 	void UpdateRanks()
 	{
 		// got into issues w/ unparsed values of "0" in text
-		int r = ScoreManager.Instance.GlobalRank;
-		string s1;
+		int globalRankValue = ScoreManager.Instance.GlobalRank;
+		string globalRankText;
 		// Ranks of zero or less mean unknown and are shown as "--".
-		if (r>0) 
-			s1 = r.ToString();
+		if (globalRankValue>0) 
+			globalRankText = globalRankValue.ToString();
 		else 
-			s1 = "--";
-		globalRank.text = s1;
+			globalRankText = "--";
+		globalRank.text = globalRankText;
 		globalRank.Commit();
 
 
-		int r2 = ScoreManager.Instance.LocalRank;
-		string s2;
-		if (r2>0)
-			s2 = r2.ToString();
+		int localRankValue = ScoreManager.Instance.LocalRank;
+		string localRankText;
+		if (localRankValue>0)
+			localRankText = localRankValue.ToString();
 		else 
-			s2 = "--";
-		localRank.text = s2;
+			localRankText = "--";
+		localRank.text = localRankText;
 		localRank.Commit();
 	}
 }

@@ -26,7 +26,7 @@ public class ScreenPUSelector : AbstractScreen
 
 		pum = PowerUp.PUManager.Instance;
 
-		List<PowerUp.IPowerUp> il = pum.Inventory;
+		List<PowerUp.IPowerUp> inventory = pum.Inventory;
 
 		int count;
 		foreach (GameObject box in puBoxes) 
@@ -37,7 +37,7 @@ public class ScreenPUSelector : AbstractScreen
 			tk2dTextMesh countText = box.transform.Find("PUCount").GetComponent<tk2dTextMesh>();
 
 			// count specific pu types in powerups
-			count = il.Count((e) => e.GetType() == System.Type.GetType("PowerUp.PU" + puName));
+			count = inventory.Count((e) => e.GetType() == System.Type.GetType("PowerUp.PU" + puName));
 
 			countText.text = count + "X";
 			countText.Commit();
@@ -92,19 +92,19 @@ public class ScreenPUSelector : AbstractScreen
 
 	private void SetSelection(string puTypeString, bool active)
 	{
-		GameObject o = transform.Find("Inventory/Box"+puTypeString+"/White").gameObject;
-		tk2dSlicedSprite ss = o.GetComponent<tk2dSlicedSprite>();
+		GameObject whiteFrame = transform.Find("Inventory/Box"+puTypeString+"/White").gameObject;
+		tk2dSlicedSprite frameSprite = whiteFrame.GetComponent<tk2dSlicedSprite>();
 
 		if (active)
 		{
 			// Selected boxes get a yellow tint and a border twice as wide as unselected ones.
-			ss.color = new Color(1,0.80784315f,0);
-			ss.SetBorder(0.03125f, 0.03125f, 0.03125f, 0.03125f);
+			frameSprite.color = new Color(1,0.80784315f,0);
+			frameSprite.SetBorder(0.03125f, 0.03125f, 0.03125f, 0.03125f);
 		}
 		else
 		{
-			ss.color = Color.white;
-			ss.SetBorder(0.015625f, 0.015625f, 0.015625f, 0.015625f);
+			frameSprite.color = Color.white;
+			frameSprite.SetBorder(0.015625f, 0.015625f, 0.015625f, 0.015625f);
 		}
 	}
 
@@ -129,14 +129,14 @@ public class ScreenPUSelector : AbstractScreen
 		string puType = args[0];
 		
 		System.Type type = System.Type.GetType("PowerUp.PU" + puType);
-		GameObject selectedPU = GameObject.Find("Box" + puType);
+		GameObject box = GameObject.Find("Box" + puType);
 		pum.CHEAT_ADD_PU((PowerUp.IPowerUp) System.Activator.CreateInstance(type));
-		tk2dTextMesh countText = selectedPU.transform.Find("PUCount").GetComponent<tk2dTextMesh>();
+		tk2dTextMesh countText = box.transform.Find("PUCount").GetComponent<tk2dTextMesh>();
 		int count = pum.Inventory.Count(e => e.GetType() == System.Type.GetType("PowerUp.PU" + puType));
 		countText.text = count + "X";
 		countText.Commit();
-		selectedPU.GetComponent<tk2dButtonBTR>().enabled = (count > 0);					
-		GameObject disabler = selectedPU.transform.Find("Disabler").gameObject;
+		box.GetComponent<tk2dButtonBTR>().enabled = (count > 0);					
+		GameObject disabler = box.transform.Find("Disabler").gameObject;
 		disabler.SetActive((count == 0));
 	}
 }

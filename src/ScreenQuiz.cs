@@ -48,7 +48,7 @@ public class ScreenQuiz : AbstractScreen
 
 
 		//adjust ipad3
-		float aspect_ratio=((float)Screen.width/(float)Screen.height);
+		float aspect_ratio=((float)Screen.width/Screen.height);
 		
 
 		// Screens at 4:3 or narrower (1.35 or less) are shrunk to 85% so the quiz layout fits.
@@ -92,8 +92,7 @@ public class ScreenQuiz : AbstractScreen
 
 	private void DisplayQuestion ()
 	{
-		Quiz quiz = Quiz.Instance;
-		Question question = quiz.GetQuestion();
+		Question question = Quiz.Instance.GetQuestion();
 
 		// scramble answers
 		question.Reshuffle ();
@@ -133,9 +132,9 @@ public class ScreenQuiz : AbstractScreen
 		marker3.spriteId = spriteId;
 
 		// enable buttons
-		(choice1.transform.parent.GetComponent<tk2dButton>() as tk2dButton).enabled = true;
-		(choice2.transform.parent.GetComponent<tk2dButton>() as tk2dButton).enabled = true;
-		(choice3.transform.parent.GetComponent<tk2dButton>() as tk2dButton).enabled = true;
+		choice1.transform.parent.GetComponent<tk2dButton>().enabled = true;
+		choice2.transform.parent.GetComponent<tk2dButton>().enabled = true;
+		choice3.transform.parent.GetComponent<tk2dButton>().enabled = true;
 
 		// reset time
 		timeBar.dimensions = new Vector2(373f, 34f);
@@ -163,7 +162,7 @@ public class ScreenQuiz : AbstractScreen
 		// attributes improve by max 0.005 per points every game
 		Attributes attributes = Settings.Instance.LoadAttributes ();
 		// Each point adds 0.025 Education (0.005 times 5), e.g. a score of 4 adds 0.1.
-		attributes.Education += ((float) Quiz.Instance.Score) * 0.005f * 5f;
+		attributes.Education += Quiz.Instance.Score * 0.005f * 5f;
 		Settings.Instance.SaveAttributes (attributes);
 
 		// The result screen reads Quiz.Instance.Score, so the score must not be reset before it
@@ -180,9 +179,9 @@ public class ScreenQuiz : AbstractScreen
 		marker2.renderer.enabled = true;
 		marker3.renderer.enabled = true;
 
-	   	(choice1.transform.parent.GetComponent<tk2dButton>() as tk2dButton).enabled = false;
-		(choice2.transform.parent.GetComponent<tk2dButton>() as tk2dButton).enabled = false;
-		(choice3.transform.parent.GetComponent<tk2dButton>() as tk2dButton).enabled = false;
+	   	choice1.transform.parent.GetComponent<tk2dButton>().enabled = false;
+		choice2.transform.parent.GetComponent<tk2dButton>().enabled = false;
+		choice3.transform.parent.GetComponent<tk2dButton>().enabled = false;
 
 		int answer = int.Parse(args [0]);
 		bool result = Quiz.Instance.ProcessAnswer (answer);
@@ -240,7 +239,7 @@ public class ScreenQuiz : AbstractScreen
 	private void UpdatePuBar ()
 	{
 		// bar expands from left to right
-		puBar.dimensions = new Vector2( (int)(puBarMaxDim * ((float)qCntNextPowerup / (float)pm.PuEarnStorage.NumTriggerQuestions)), 34.0f);
+		puBar.dimensions = new Vector2( (int)(puBarMaxDim * ((float)qCntNextPowerup / pm.PuEarnStorage.NumTriggerQuestions)), 34.0f);
 	}
 
 	private void IncreasePuBar() {

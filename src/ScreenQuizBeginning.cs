@@ -18,7 +18,7 @@ public class ScreenQuizBeginning : AbstractScreen
 		highestCombo.Commit();
 
 		Attributes attributes= Settings.Instance.LoadAttributes();
-		fans.text = Mathf.Round(attributes.Education*327f).ToString();
+		fans.text = Mathf.Round(attributes.Education*Settings.MAX_FANS).ToString();
 		fans.Commit();
 
 		if(Settings.Instance.UserBlocked){

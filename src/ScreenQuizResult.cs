@@ -48,10 +48,10 @@ public class ScreenQuizResult : AbstractScreen
 		// Shows the Education gain ScreenQuiz adds: 0.025 a point (0.005 times 5).
 		educationImprovementTimes.text = Quiz.Instance.Score.ToString() + "x";
 		educationImprovementTimes.Commit();
-		educationImprovementValue.text = "+" + ((float)Quiz.Instance.Score * 0.025f).ToString();
+		educationImprovementValue.text = "+" + (Quiz.Instance.Score * 0.025f).ToString();
 		educationImprovementValue.Commit();
 		// Shows fans as Education gain times 327, e.g. score 4 gives round(0.1 * 327) = 33.
-		fans.text = "+" + Mathf.Round((float)Quiz.Instance.Score * 0.005f * 5f * 327f).ToString();
+		fans.text = "+" + Mathf.Round(Quiz.Instance.Score * 0.005f * 5f * Settings.MAX_FANS).ToString();
 		fans.Commit();
 
 		Vector2 dimensions = barEducationImprovement.dimensions;

@@ -128,7 +128,7 @@ public class ScreenTrainingAttributes : AbstractScreen
 		rankCategory.text = ScoreManager.Instance.GetCharGradeRank (overall);
 		rankCategory.Commit ();
 
-		fans.text = Mathf.Round(attributes.Education*327f).ToString();
+		fans.text = Mathf.Round(attributes.Education*Settings.MAX_FANS).ToString();
 		fans.Commit();
 	}
 }

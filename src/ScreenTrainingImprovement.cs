@@ -82,38 +82,38 @@ public class ScreenTrainingImprovement : AbstractScreen
 		Attributes maxAttributes = Settings.Instance.LoadCurrentGameWeekAttributes ();
 		
 		// find the queried attributes
-		collectedSpeedTotal += Mathf.RoundToInt((attributes.Speed - maxAttributes.Speed) / 0.005f);
+		collectedSpeedTotal += Mathf.RoundToInt((attributes.Speed - maxAttributes.Speed) / Settings.TRAINING_INCREASE);
 		// Adds what was already gained this week, at 0.005 per item, e.g. a 0.1 rise counts as 20.
-		collectedReactionTotal += Mathf.RoundToInt((attributes.Reaction - maxAttributes.Reaction) / 0.005f);
-		collectedStaminaTotal += Mathf.RoundToInt((attributes.Stamina - maxAttributes.Stamina) / 0.005f);
-		collectedAgilityTotal += Mathf.RoundToInt((attributes.Agility - maxAttributes.Agility) / 0.005f);
+		collectedReactionTotal += Mathf.RoundToInt((attributes.Reaction - maxAttributes.Reaction) / Settings.TRAINING_INCREASE);
+		collectedStaminaTotal += Mathf.RoundToInt((attributes.Stamina - maxAttributes.Stamina) / Settings.TRAINING_INCREASE);
+		collectedAgilityTotal += Mathf.RoundToInt((attributes.Agility - maxAttributes.Agility) / Settings.TRAINING_INCREASE);
 
 		//0.8f are maxchange of 160 collectibles
-		int barMax = Mathf.RoundToInt(MAX_INC_PER_WEEK / 0.005f);
+		int barMax = Mathf.RoundToInt(MAX_INC_PER_WEEK / Settings.TRAINING_INCREASE);
 		collectedSpeedTotal=Mathf.Min(collectedSpeedTotal,barMax);
 		collectedReactionTotal=Mathf.Min(collectedReactionTotal,barMax);
 		collectedStaminaTotal=Mathf.Min(collectedStaminaTotal,barMax);
 		collectedAgilityTotal=Mathf.Min(collectedAgilityTotal,barMax);
 
-			int woy = Settings.Instance.CurrentGameWeek + 1;
-			weekNumber.text = woy.ToString ();
+			int gameWeek = Settings.Instance.CurrentGameWeek + 1;
+			weekNumber.text = gameWeek.ToString ();
 			weekNumber.Commit ();
 			// Weeks rotate the four attributes in order; the negative check keeps the index in 0
 			// to 3.
-			int crotateIndex=(woy-1)%4;
-			if (crotateIndex<0) {
-				crotateIndex+=4;
+			int weekAttributeIndex=(gameWeek-1)%4;
+			if (weekAttributeIndex<0) {
+				weekAttributeIndex+=4;
 			}
-			attributeOfTheWeekText.text=weekAttrRotator[crotateIndex];
+			attributeOfTheWeekText.text=weekAttrRotator[weekAttributeIndex];
 			attributeOfTheWeekText.Commit ();
-			attributOfTheWeekBar.spriteId =attributOfTheWeekBar.GetSpriteIdByName("ExpandableStats"+(crotateIndex+1));
+			attributOfTheWeekBar.spriteId =attributOfTheWeekBar.GetSpriteIdByName("ExpandableStats"+(weekAttributeIndex+1));
 
 		collectedSpeedImp.text = collectedSpeedTotal.ToString ("00") + "x";
 		collectedSpeedImp.Commit ();
-		labelSpeedImp.text = "+" + (collectedSpeedTotal * 0.005f).ToString ("0.000");
+		labelSpeedImp.text = "+" + (collectedSpeedTotal * Settings.TRAINING_INCREASE).ToString ("0.000");
 		labelSpeedImp.Commit ();
 		Vector2 dimensions = barSpeedImp.dimensions;
-		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedSpeedTotal * 0.005f / MAX_INC_PER_WEEK);
+		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedSpeedTotal * Settings.TRAINING_INCREASE / MAX_INC_PER_WEEK);
 		barSpeedImp.dimensions = dimensions;
 		// A full bar turns white to show the weekly limit is reached.
 		if (Mathf.RoundToInt (dimensions.x) >= BAR_IMP_MAX) {
@@ -124,10 +124,10 @@ public class ScreenTrainingImprovement : AbstractScreen
 
 		collectedReactionImp.text = collectedReactionTotal.ToString ("00") + "x";
 		collectedReactionImp.Commit ();
-		labelReactionImp.text = "+" + (collectedReactionTotal * 0.005f).ToString ("0.000");
+		labelReactionImp.text = "+" + (collectedReactionTotal * Settings.TRAINING_INCREASE).ToString ("0.000");
 		labelReactionImp.Commit ();
 		dimensions = barReactionImp.dimensions;
-		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedReactionTotal * 0.005f / MAX_INC_PER_WEEK);
+		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedReactionTotal * Settings.TRAINING_INCREASE / MAX_INC_PER_WEEK);
 		barReactionImp.dimensions = dimensions;
 		if (Mathf.RoundToInt (dimensions.x) >= BAR_IMP_MAX) {
 			UpdateBarColor (barReactionImp, 16);//Barcolor WHITE
@@ -137,10 +137,10 @@ public class ScreenTrainingImprovement : AbstractScreen
 		
 		collectedStaminaImp.text = collectedStaminaTotal.ToString ("00") + "x";
 		collectedStaminaImp.Commit ();
-		labelStaminaImp.text = "+" + (collectedStaminaTotal * 0.005f).ToString ("0.000");
+		labelStaminaImp.text = "+" + (collectedStaminaTotal * Settings.TRAINING_INCREASE).ToString ("0.000");
 		labelStaminaImp.Commit ();
 		dimensions = barStaminaImp.dimensions;
-		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedStaminaTotal * 0.005f / MAX_INC_PER_WEEK);
+		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedStaminaTotal * Settings.TRAINING_INCREASE / MAX_INC_PER_WEEK);
 		barStaminaImp.dimensions = dimensions;
 		if (Mathf.RoundToInt (dimensions.x) >= BAR_IMP_MAX) {
 			UpdateBarColor (barStaminaImp, 16);//Barcolor WHITE
@@ -150,10 +150,10 @@ public class ScreenTrainingImprovement : AbstractScreen
 		
 		collectedAgilityImp.text = collectedAgilityTotal.ToString ("00") + "x";
 		collectedAgilityImp.Commit ();
-		labelAgilityImp.text = "+" + (collectedAgilityTotal * 0.005f).ToString ("0.000");
+		labelAgilityImp.text = "+" + (collectedAgilityTotal * Settings.TRAINING_INCREASE).ToString ("0.000");
 		labelAgilityImp.Commit ();
 		dimensions = barAgilityImp.dimensions;
-		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedAgilityTotal * 0.005f / MAX_INC_PER_WEEK);
+		dimensions.x = Mathf.Lerp (BAR_IMP_MIN, BAR_IMP_MAX, collectedAgilityTotal * Settings.TRAINING_INCREASE / MAX_INC_PER_WEEK);
 		barAgilityImp.dimensions = dimensions;
 		if (Mathf.RoundToInt (dimensions.x) >= BAR_IMP_MAX) {
 			UpdateBarColor (barAgilityImp, 16);//Barcolor WHITE
@@ -164,10 +164,10 @@ public class ScreenTrainingImprovement : AbstractScreen
 		
 		// Only this run's items are added, capped at the week's start plus 0.8 and at 9, e.g.
 		// start 2.0, now 2.7, 30 items gives 2.8.
-		attributes.Speed = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Speed + MAX_INC_PER_WEEK, attributes.Speed + collected [0] * 0.005f));
-		attributes.Reaction = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Reaction + MAX_INC_PER_WEEK, attributes.Reaction + collected [1] * 0.005f));
-		attributes.Stamina = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Stamina + MAX_INC_PER_WEEK, attributes.Stamina + collected [2] * 0.005f));
-		attributes.Agility = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Agility + MAX_INC_PER_WEEK, attributes.Agility + collected [3] * 0.005f));
+		attributes.Speed = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Speed + MAX_INC_PER_WEEK, attributes.Speed + collected [0] * Settings.TRAINING_INCREASE));
+		attributes.Reaction = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Reaction + MAX_INC_PER_WEEK, attributes.Reaction + collected [1] * Settings.TRAINING_INCREASE));
+		attributes.Stamina = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Stamina + MAX_INC_PER_WEEK, attributes.Stamina + collected [2] * Settings.TRAINING_INCREASE));
+		attributes.Agility = Mathf.Min (9.0f, Mathf.Min (maxAttributes.Agility + MAX_INC_PER_WEEK, attributes.Agility + collected [3] * Settings.TRAINING_INCREASE));
 		// Saved before drawing, so the total bars and rank show the capped values.
 		Settings.Instance.SaveAttributes (attributes);
 
@@ -220,9 +220,9 @@ public class ScreenTrainingImprovement : AbstractScreen
 		labelAgilityTotal.Commit ();
 	}
 	
-	public void UpdateBarColor (tk2dSlicedSprite thesprite, int id)
+	public void UpdateBarColor (tk2dSlicedSprite sprite, int id)
 	{
-		thesprite.spriteId = id;		
+		sprite.spriteId = id;		
 	}
 	
 

@@ -85,7 +85,7 @@ public sealed class Shell : MonoBehaviour {
 		Shell.AlertViewEventArgs eventArgs = new Shell.AlertViewEventArgs();
 		eventArgs.IsActive = true;
 		if (AlertViewEvent != null) {
-			AlertViewEvent(this, eventArgs as EventArgs) ;
+			AlertViewEvent(this, eventArgs);
 		}
 		
 		// Kept above zero because FadeAudioVolume divides by Time.timeScale.
@@ -110,7 +110,7 @@ public sealed class Shell : MonoBehaviour {
 			Shell.AlertViewEventArgs eventArgs = new Shell.AlertViewEventArgs();
 			eventArgs.IsActive = false;
 			if (AlertViewEvent != null) {
-				AlertViewEvent(this, eventArgs as EventArgs);
+				AlertViewEvent(this, eventArgs);
 			}
 
 			// Restores the time scale stored when the alert was shown.
@@ -124,8 +124,8 @@ public sealed class Shell : MonoBehaviour {
 	/// </summary>
 	public double GetRandomNumber() {
 		if (randomGen == null) {
-			ulong max = 10000000;
-			randomGen = new FastRandom((ulong)WeekManager.GameWeekNumberAbsolute * max );
+			ulong seedFactor = 10000000;
+			randomGen = new FastRandom((ulong)WeekManager.GameWeekNumberAbsolute * seedFactor );
 		}
 		
 		return randomGen.NextDouble();
@@ -136,11 +136,11 @@ public sealed class Shell : MonoBehaviour {
 	/// </summary>
 	public void ResetRandomNumberGen() {
 		if (randomGen == null) {
-			ulong max = 10000000;
-			randomGen = new FastRandom((ulong)WeekManager.GameWeekNumberAbsolute * max );
+			ulong seedFactor = 10000000;
+			randomGen = new FastRandom((ulong)WeekManager.GameWeekNumberAbsolute * seedFactor );
 		} else {
-			ulong max = 10000000;
-			randomGen.Reinitialise((ulong)WeekManager.GameWeekNumberAbsolute * max);
+			ulong seedFactor = 10000000;
+			randomGen.Reinitialise((ulong)WeekManager.GameWeekNumberAbsolute * seedFactor);
 		}
 	}
 
