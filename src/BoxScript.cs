@@ -8,7 +8,7 @@ public class BoxScript : MonoBehaviour
 	private Obstacle obstacle;
 	private Collider boxTrigger;
 	private SoundMachine sm;
-	private Transform exploasiontrans;
+	private Transform explosiontrans;
 	public GameObject exploasionPrefab;
 
 	/// <summary>
@@ -19,11 +19,10 @@ public class BoxScript : MonoBehaviour
 	{
 		obstacle = transform.parent.GetComponent<Obstacle>();
 		boxTrigger = transform.parent.Find("Boxtrigger").GetComponent<BoxCollider>();
-		GameObject xy = GameObject.Find("MainCamera");
-		sm = xy.GetComponent("SoundMachine") as SoundMachine;
-		exploasiontrans = explode.transform;
+		sm = GameObject.Find("MainCamera").GetComponent("SoundMachine") as SoundMachine;
+		explosiontrans = explode.transform;
 		Destroy(explode);
-		Destroy(exploasiontrans.Find("Particle System").gameObject);
+		Destroy(explosiontrans.Find("Particle System").gameObject);
 	}
 
 	void OnTriggerEnter(Collider other)
@@ -46,7 +45,7 @@ public class BoxScript : MonoBehaviour
 		}
 		else
 		{
-			Instantiate(exploasionPrefab, exploasiontrans.position, Quaternion.identity);
+			Instantiate(exploasionPrefab, explosiontrans.position, Quaternion.identity);
 		}
 		obstacle.HopFail();
 		collider.enabled = false;

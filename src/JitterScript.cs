@@ -57,11 +57,11 @@ public class JitterScript : MonoBehaviour
 		transform.localEulerAngles = startrotation + new Vector3(Random.value * 10f - 1.5f, Random.value * 10f - 1.5f, Random.value * 10f - 1.5f);
 		yield return new WaitForSeconds(Random.value * 0.2f);
 		transform.localEulerAngles = startrotation + new Vector3(Random.value * 18f - 1.5f, Random.value * 18f - 1.5f, Random.value * 18f - 1.5f);
-		var temp = gameObject.GetComponent("tk2dTextMesh") as tk2dTextMesh;
+		var textMesh = gameObject.GetComponent("tk2dTextMesh") as tk2dTextMesh;
 		// The index is 0 to 9, or 10 when Random.value returns exactly 1, so sayings needs 11
 		// entries.
-		temp.text = sayings[Mathf.FloorToInt(Random.value * 10f)];
-		temp.Commit();
+		textMesh.text = sayings[Mathf.FloorToInt(Random.value * 10f)];
+		textMesh.Commit();
 		yield return new WaitForSeconds(Random.value * 0.2f);
 		transform.localEulerAngles = startrotation + new Vector3(Random.value * 6f - 1.5f, Random.value * 6f - 1.5f, Random.value * 6f - 1.5f);
 		waittime = 10f * Random.value;

@@ -15,8 +15,7 @@ public class Narrow : MonoBehaviour
 
 	void Awake()
 	{
-		GameObject xy = GameObject.Find("MainCamera");
-		sm = xy.GetComponent("SoundMachine") as SoundMachine;
+		sm = GameObject.Find("MainCamera").GetComponent("SoundMachine") as SoundMachine;
 		// Same trick as BoxScript: only the transform remains as spawn point, so the prefab path
 		// is taken.
 		exploasiontrans = explosion.transform;

@@ -26,9 +26,9 @@ public class PUIndicator : MonoBehaviour
 	{
 		this.particles.SetActive(true);
 		
-		foreach(GameObject gameObject in spikes)
+		foreach(GameObject spike in spikes)
 		{
-		    gameObject.SetActive(true);
+		    spike.SetActive(true);
 		}
 
         puName.text = puType.ToUpper();
@@ -39,9 +39,9 @@ public class PUIndicator : MonoBehaviour
 	public void Disable()
 	{
 		this.particles.SetActive(false);
-		foreach(GameObject gameObject in spikes)
+		foreach(GameObject spike in spikes)
 		{
-		    gameObject.SetActive(false);
+		    spike.SetActive(false);
 		}
 		
         puName.text = string.Empty;

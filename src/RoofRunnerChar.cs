@@ -42,14 +42,14 @@ public class RoofRunnerChar : MonoBehaviour
 		// Stats scale around 1 with factor 0.9 + 0.1 * stat: agility 3 gives 1.2x jump force, and
 		// speed 3 gives 1.2x acceleration. Values are computed here; SetNewValues only takes
 		// effect in Reset.
-		newjumpforce = new Vector3(jumpforce.x*0.9f+jumpforce.x*.1f*(float)agilityvar,jumpforce.y*0.9f+jumpforce.y*.1f*(float)agilityvar,jumpforce.z*0.9f+jumpforce.z*.1f*(float)agilityvar);
-		newacceleration = new Vector3(acceleration.x*.9f+.1f*acceleration.x*(float)speedvar,acceleration.y*.9f+.1f*acceleration.y*(float)speedvar,acceleration.z*.9f+.1f*acceleration.z*(float)speedvar);
+		newjumpforce = new Vector3(jumpforce.x*0.9f+jumpforce.x*.1f*agilityvar,jumpforce.y*0.9f+jumpforce.y*.1f*agilityvar,jumpforce.z*0.9f+jumpforce.z*.1f*agilityvar);
+		newacceleration = new Vector3(acceleration.x*.9f+.1f*acceleration.x*speedvar,acceleration.y*.9f+.1f*acceleration.y*speedvar,acceleration.z*.9f+.1f*acceleration.z*speedvar);
 		// Only x is scaled, by 0.95 + 0.05 * speed, which gives 1.1x at speed 3.
-		newdesiredspeed = new Vector3(desiredspeed.x*.95f+desiredspeed.x*.05f*(float)speedvar,desiredspeed.y,desiredspeed.z);
+		newdesiredspeed = new Vector3(desiredspeed.x*.95f+desiredspeed.x*.05f*speedvar,desiredspeed.y,desiredspeed.z);
 		newdashforce = dashforce;
 		// The cooldown is 2 + 0.4 * (10 - stamina) seconds: 4.8 s at stamina 3, 2 s at 10. Above
 		// stamina 15 it goes negative, and a dash returns the next frame.
-		dashtimemax = 2f+.4f*((10f-(float)staminavar));
+		dashtimemax = 2f+.4f*((10f-staminavar));
 		dashtimer = dashtimemax;
 	}
 	
@@ -83,7 +83,7 @@ public class RoofRunnerChar : MonoBehaviour
 			{
 				// Lerp t is timer / (2 * duration), so over the dash the force falls only to half.
 				// When the dash ends, moveDirection keeps that last value.
-				curdashforce = Vector3.Lerp(newdashforce,Vector3.zero,((1f/dashduration)*((float)dashdurationtimer/2f)));
+				curdashforce = Vector3.Lerp(newdashforce,Vector3.zero,((1f/dashduration)*(dashdurationtimer/2f)));
 				moveDirection = curdashforce;
 			}
 			else
@@ -137,11 +137,11 @@ public class RoofRunnerChar : MonoBehaviour
 	
 	public void Reset()
 	{
-		newjumpforce = new Vector3(jumpforce.x*0.9f+jumpforce.x*.1f*(float)agilityvar,jumpforce.y*0.9f+jumpforce.y*.1f*(float)agilityvar,jumpforce.z*0.9f+jumpforce.z*.1f*(float)agilityvar);
-		newacceleration = new Vector3(acceleration.x*.9f+.1f*acceleration.x*(float)speedvar,acceleration.y*.9f+.1f*acceleration.y*(float)speedvar,acceleration.z*.9f+.1f*acceleration.z*(float)speedvar);
-		newdesiredspeed = new Vector3(desiredspeed.x*.95f+desiredspeed.x*.05f*(float)speedvar,desiredspeed.y,desiredspeed.z);
+		newjumpforce = new Vector3(jumpforce.x*0.9f+jumpforce.x*.1f*agilityvar,jumpforce.y*0.9f+jumpforce.y*.1f*agilityvar,jumpforce.z*0.9f+jumpforce.z*.1f*agilityvar);
+		newacceleration = new Vector3(acceleration.x*.9f+.1f*acceleration.x*speedvar,acceleration.y*.9f+.1f*acceleration.y*speedvar,acceleration.z*.9f+.1f*acceleration.z*speedvar);
+		newdesiredspeed = new Vector3(desiredspeed.x*.95f+desiredspeed.x*.05f*speedvar,desiredspeed.y,desiredspeed.z);
 		newdashforce = dashforce;
-		dashtimemax = 2f+.4f*((10f-(float)staminavar));
+		dashtimemax = 2f+.4f*((10f-staminavar));
 		dashtimer = dashtimemax;
 		moveDirection = Vector3.zero;
 		grounded = false;

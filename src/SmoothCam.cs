@@ -10,7 +10,7 @@ public class SmoothCam : MonoBehaviour
 
 	private Vector3 startPosition;
 	
-	private float initaldistance = -13f;
+	private float initialdistance = -13f;
 	private float zoomdistance = -0.37f;
 	
 	private Vector2 boundaries = new Vector2 (20, -15);
@@ -36,7 +36,7 @@ public class SmoothCam : MonoBehaviour
 		float tarx = Mathf.Lerp(targetpoint.x,camT.position.x,.75f);
 		float tary = Mathf.Lerp(targetpoint.y,camT.position.y,.8f);
 		// Zoom-out is speed * 0.37, capped at 5 units. An x speed of 10 puts the goal z at -16.7.
-		float tarz = Mathf.Lerp(camT.position.z,initaldistance+Mathf.Max(-5,player.MoveDirection.x*zoomdistance),.3f);
+		float tarz = Mathf.Lerp(camT.position.z,initialdistance+Mathf.Max(-5,player.MoveDirection.x*zoomdistance),.3f);
 
 		// boundaries.x is the top limit (20) and boundaries.y the bottom (-15).
 		tary = Mathf.Min(boundaries.x,Mathf.Max(boundaries.y,tary));

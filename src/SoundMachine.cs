@@ -95,7 +95,7 @@ public class SoundMachine : MonoBehaviour {
 			float start = fadeType == Fade.In ? 0 : 1;
 			float end = fadeType == Fade.In ? 1.0f : 0.0f;
 			float i = 0.0f;
-			float step = 1.0f/(float)timer;
+			float step = 1.0f/timer;
 			if(!track.isPlaying)
 			{			
 		        track.Play();	                 
@@ -119,7 +119,7 @@ public class SoundMachine : MonoBehaviour {
 			float start = track.volume;
 			float end = volume;
 			float i = 0.0f;
-			float step = 1.0f/(float)timer;
+			float step = 1.0f/timer;
 
 			while (i <= 1.0f) {
 
@@ -133,9 +133,9 @@ public class SoundMachine : MonoBehaviour {
 	/// <summary>
 	/// Loop, clip and volume are set before Play so the clip starts with them.
 	/// </summary>
-	void PlaySound(AudioSource track, AudioClip music, bool looping, float volume){
+	void PlaySound(AudioSource track, AudioClip clip, bool looping, float volume){
 		track.loop = looping;
-        track.clip = music;
+        track.clip = clip;
 		track.volume = volume;
         track.Play();	      
 	}

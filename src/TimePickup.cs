@@ -13,8 +13,7 @@ public class TimePickup : MonoBehaviour, IPickup
 	/// </summary>
 	void Start()
 	{
-		ParticleSystem[] ps = GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particles in ps)
+		foreach (ParticleSystem particles in GetComponentsInChildren<ParticleSystem>())
 		{
 			if (particles.gameObject.name == "Particle System")
 			{
@@ -52,8 +51,7 @@ public class TimePickup : MonoBehaviour, IPickup
 			}
 			else
 			{
-				GameObject xy = GameObject.Find("MainCamera");
-				xy.GetComponent<SoundMachine>().StartExternalSoundPlay(0);     
+				GameObject.Find("MainCamera").GetComponent<SoundMachine>().StartExternalSoundPlay(0);     
 			}
 		}
 	}
@@ -63,8 +61,7 @@ public class TimePickup : MonoBehaviour, IPickup
 		gameObject.SetActiveRecursively(true);
 		gameObject.collider.enabled = true;
         // Unlike the other pickups, the glow is only muted here and turned back on by Activate.
-        ParticleSystem[] ps = GetComponentsInChildren<ParticleSystem>();
-        foreach (ParticleSystem particles in ps)
+        foreach (ParticleSystem particles in GetComponentsInChildren<ParticleSystem>())
         {
             if (particles.name == "Particle System")
             {
@@ -83,8 +80,7 @@ public class TimePickup : MonoBehaviour, IPickup
 
 	public void Activate()
 	{
-		ParticleSystem[] ps = GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particles in ps)
+		foreach (ParticleSystem particles in GetComponentsInChildren<ParticleSystem>())
 		{
 			if (particles.name == "Particle System")
 			{

@@ -17,8 +17,7 @@ public class TrainingPickup : MonoBehaviour, IPickup
 
 	void Start()
 	{
-		ParticleSystem[] ps = GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particles in ps)
+		foreach (ParticleSystem particles in GetComponentsInChildren<ParticleSystem>())
 		{
 			if (particles.name == "Particle System")
 			{

@@ -117,10 +117,10 @@ namespace CydaNix
 		public string Key;
 		public int Index;
 
-		public CustomDimMet(string k, int i)
+		public CustomDimMet(string key, int index)
 		{
-			Key = k;
-			Index = i;
+			Key = key;
+			Index = index;
 		}
 	}
 }

@@ -84,7 +84,7 @@ namespace PowerUp
 		/// <summary>
 		/// Selects the PU. Result is in selectedPU.
 		/// </summary>
-		public bool SelectPU(Type T)
+		public bool SelectPU(Type puType)
 		{
 			try
 			{
@@ -92,7 +92,7 @@ namespace PowerUp
 				{
 	    			// Matches on exact type only, so a subclass does not match a request for its
 	    			// base.
-	    			return e.GetType() == T;
+	    			return e.GetType() == puType;
 				});
 			
 				return selectedPU != null;
