@@ -276,11 +276,11 @@ public class ServerManager : MonoBehaviour
 		var signature = SignRequest(query);
 		form.AddField("signature", signature);
 
-		Action<string> dlgt = (value) =>
+		Action<string> setResponse = (value) =>
 		{
 			response = value;
 		};
-		yield return StartCoroutine(PostToServer(url, form, dlgt));
+		yield return StartCoroutine(PostToServer(url, form, setResponse));
 
 		Dictionary<string, object> dict = null;
 		if (response != null && response.Length > 0) dict = Json.Deserialize(response) as Dictionary<string, object>;
@@ -319,11 +319,11 @@ public class ServerManager : MonoBehaviour
 		var signature = SignRequest(query);
 		form.AddField("signature", signature);
 
-		Action<string> dlgt = (value) =>
+		Action<string> setResponse = (value) =>
 		{
 			response = value;
 		};
-		yield return StartCoroutine(PostToServer(url, form, dlgt));
+		yield return StartCoroutine(PostToServer(url, form, setResponse));
 
 		Dictionary<string, object> dict = null;
 		if (response != null && response.Length > 0) dict = Json.Deserialize(response) as Dictionary<string, object>;
@@ -341,24 +341,24 @@ public class ServerManager : MonoBehaviour
 	private IEnumerator ExecLoadScores(HighscoreType type = HighscoreType.Global)
 	{
 		var url = SERVER + API_HIGHSCORE;
-		var q = new Dictionary<string, object>();
-		q.Add("player", Settings.Instance.UserId);
-		q.Add("limit", 20);
+		var queryParams = new Dictionary<string, object>();
+		queryParams.Add("player", Settings.Instance.UserId);
+		queryParams.Add("limit", 20);
 		// Only the domestic list adds a country. Global and None send the same request and differ
 		// only in the type passed to UpdateScores.
 		if (type == HighscoreType.Domestic)
 		{
-			q.Add("country", "AT");
+			queryParams.Add("country", "AT");
 		}
 		// Example: player=5&limit=20&country=AT.
-		url += "?" + ToQueryString(q);
+		url += "?" + ToQueryString(queryParams);
 
 		var response = string.Empty;
-		Action<string> dlgt = (value) =>
+		Action<string> setResponse = (value) =>
 		{
 			response = value;
 		};
-		yield return StartCoroutine(GetFromServer(url, dlgt));
+		yield return StartCoroutine(GetFromServer(url, setResponse));
 
 		if (response != null && response.Length > 0)
 		{
@@ -389,11 +389,11 @@ public class ServerManager : MonoBehaviour
 		var signature = SignRequest(query);
 		form.AddField("signature", signature);
 		
-		Action<string> dlgt = (value) =>
+		Action<string> setResponse = (value) =>
 		{
 			response = value;
 		};
-		yield return StartCoroutine(PostToServer(url, form, dlgt));
+		yield return StartCoroutine(PostToServer(url, form, setResponse));
 	}
 	
 	/// <summary>

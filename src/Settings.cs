@@ -56,7 +56,7 @@ private const string PP_ATTRIBUTES_STORAGE_KEY = "ATTRIBUTES_STORAGE_KEY";
 private const string PP_OFFLINE_SCORES_STORAGE_KEY = "OFFLINE_SCORES_STORAGE_KEY";
 private const string PP_OFFLINE_SCORES_HASH_KEY = "OFFLINE_SCORES_HASH";
 private const string PP_AT_LEAST_ONE_SCORE_SUBMITTED = "AT_LEAST_ONE_SCORE_SUBMITTED_KEY";
-private const string PP_USER_BEEN_WARNDED = "USER_BEEN_WARNDEDD_KEY";
+private const string PP_USER_BEEN_WARNED = "USER_BEEN_WARNDEDD_KEY";
 private const string PP_ASK_FOR_REVIEW_GAMES_PLAYED = "SK_FOR_REVIEW_GAMES_PLAYED";
 private const string PP_SHOW_LIVE_TUTORIAL = "SHOW_LIVE_TUTORIAL";
 private const string PP_CURRENT_GAME_WEEK = "CURRENT_GAME_WEEK";
@@ -127,7 +127,7 @@ this._userBlockedUntilTime = Double.Parse(PlayerPrefs.GetString(PP_USER_BLOCKED_
 this._currentGameWeek = PlayerPrefs.GetInt(PP_CURRENT_GAME_WEEK, 0);
 
 this._atLeastOneScoreSubmitted = PlayerPrefs.GetInt(PP_AT_LEAST_ONE_SCORE_SUBMITTED, 0) > 0;
-this._userBeenWarned = PlayerPrefs.GetInt(PP_USER_BEEN_WARNDED, 0) > 0;
+this._userBeenWarned = PlayerPrefs.GetInt(PP_USER_BEEN_WARNED, 0) > 0;
 this._askForReviewGamesPlayed = PlayerPrefs.GetInt(PP_ASK_FOR_REVIEW_GAMES_PLAYED, 0);
 // The live tutorial is on when the key has never been written.
 this._showLiveTutorial = PlayerPrefs.GetInt(PP_SHOW_LIVE_TUTORIAL, 1) > 0;
@@ -432,7 +432,7 @@ public bool UserBeenWarned {
 		return this._userBeenWarned;
 	}
 	set{
-        PlayerPrefs.SetInt(PP_USER_BEEN_WARNDED, 1);
+        PlayerPrefs.SetInt(PP_USER_BEEN_WARNED, 1);
 		this._userBeenWarned = true;
 	}
 }

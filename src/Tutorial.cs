@@ -149,21 +149,21 @@ public class TutorialBoxReset : MonoBehaviour
         {
             // The segment passes only if every box graphic's renderer is still enabled: a stumble
             // into a box hides it, a hop keeps it.
-            bool removed = true;
+            bool passed = true;
 
             for (int i = 0; i < pickupgraphic.Length; i++)
             {
 
                 if (pickupgraphic[i].renderer.enabled == false)
                 {
-                    removed = false;
+                    passed = false;
                 }
                 // Every group is reset in either case, so the segment can be retried or replayed.
                 pickupgroupscripts[i].Reset();
 
             }
 
-            if (removed == false)
+            if (passed == false)
             {
                 other.gameObject.transform.position = resetposition.position;
                 tutpool.ResetStrikes();
@@ -208,7 +208,7 @@ public class TutorialTimeReset : MonoBehaviour
     {
         if (other.gameObject.tag == "Player")
         {
-            bool removed = true;
+            bool passed = true;
 
             for (int i = 0; i < pickupgroup.Length; i++)
             {
@@ -217,13 +217,13 @@ public class TutorialTimeReset : MonoBehaviour
                 // segment fails.
                 if (pickupgroup[i].transform.Find("NewSprite").active==true)
                 {
-                    removed = false;
+                    passed = false;
                 } 
                 pickupgroup[i].Reset();
 
             }
 
-            if (removed == false)
+            if (passed == false)
             {
                 other.gameObject.transform.position = resetposition.position;
                 tutpool.ResetStrikes();

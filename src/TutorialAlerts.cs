@@ -67,13 +67,13 @@ public sealed class Tutorial {
           for(int i = 1; i < tuts.Length; i++){
             followups[i-1] = tuts[i];
           }
-          bool follUpRunning = false;
+          bool nextIsSameTutorial = false;
           // A tutorial is deactivated only when the next entry has another id, or it was the last
           // entry, so its consecutive screens still show.
           if(tuts[1][0] == tutId){
-            follUpRunning = true;
+            nextIsSameTutorial = true;
           }
-          if(!follUpRunning){
+          if(!nextIsSameTutorial){
             buttonAction = ((str) => {
               DeactivateTutorial(tutId);
               // An inactive next id shows nothing, so the current alert is closed first.
@@ -101,8 +101,8 @@ public sealed class Tutorial {
     Shell.Instance.HideAlertView();
   }
 
-  private void DeactivateTutorial(int n){
-    this.tutorialActive[n] = 0;
-    PlayerPrefs.SetInt(this.tutorialKeys[n], this.tutorialActive[n]);
+  private void DeactivateTutorial(int tutId){
+    this.tutorialActive[tutId] = 0;
+    PlayerPrefs.SetInt(this.tutorialKeys[tutId], this.tutorialActive[tutId]);
   }
 }

@@ -58,7 +58,7 @@ public class TutorialPool : MonoBehaviour {
 		if (activated){
 			if(Input.GetKeyDown(KeyCode.Mouse0))
 			{
-				int pressedstateolder = statemachine;
+				int previousState = statemachine;
 				switch (statemachine)
 				{
 				case 0:
@@ -133,7 +133,7 @@ public class TutorialPool : MonoBehaviour {
 				}
 
 				// Text and animations refresh only when the state actually changed.
-				if (pressedstateolder != statemachine){
+				if (previousState != statemachine){
 					UpdateText();
 				}
 			}
@@ -144,8 +144,8 @@ public class TutorialPool : MonoBehaviour {
 	{
 			// The key is "ITutorial_" plus the state number, and the key itself is shown when no
 			// translation exists.
-			string lokalisierungcode = "ITutorial_" + statemachine.ToString();
-			Thetext.text = Localization.LocalizationManager.getLocalizedString(lokalisierungcode, lokalisierungcode);
+			string localizationKey = "ITutorial_" + statemachine.ToString();
+			Thetext.text = Localization.LocalizationManager.getLocalizedString(localizationKey, localizationKey);
 			Thetext.Commit();
 
 		
@@ -339,33 +339,33 @@ public class TutorialPool : MonoBehaviour {
 	/// (4 to 10) once and falls back to 0. Sequence 8 alternates elements 11 and 12 and stays set.
 	/// </summary>
 	public void placeNextPart(string triggername){
-		int newsequence = this.sequence;
+		int currentSequence = this.sequence;
 		
 		int nextindex = 0; 
-		Transform newposition;
+		Transform nextElement;
 		
-		if (newsequence == 0){
-			nextindex = newsequence + theswitcher ;
-			newposition = tutpool[nextindex];
+		if (currentSequence == 0){
+			nextindex = currentSequence + theswitcher ;
+			nextElement = tutpool[nextindex];
 		} else if (sequence != 8){
-			nextindex = newsequence + 3;
-			newposition = tutpool[nextindex];
+			nextindex = currentSequence + 3;
+			nextElement = tutpool[nextindex];
 			sequence = 0;
 		} else {
-			nextindex = newsequence + 3 + theswitcher2;
-			newposition = tutpool[nextindex];
+			nextindex = currentSequence + 3 + theswitcher2;
+			nextElement = tutpool[nextindex];
 		}
 		
-		Building building = newposition.GetComponentInChildren<Building>();
+		Building building = nextElement.GetComponentInChildren<Building>();
 		
-		newposition.position = new Vector3(nextElementPosition,ELEMENT_Y_OFFSET,0);
+		nextElement.position = new Vector3(nextElementPosition,ELEMENT_Y_OFFSET,0);
 		// Elements sit edge to edge. The first starts at 45 and the next at 45 + tutpoolwidths of
 		// the first.
 		nextElementPosition += tutpoolwidths[nextindex];
 		
-		GameObject nextstepused = newposition.FindChild("NextStep").gameObject;
-		NextStepTrigger triggermodee = nextstepused.GetComponent("NextStepTrigger") as NextStepTrigger;
-		triggermodee.Reactivate();
+		GameObject nextStep = nextElement.FindChild("NextStep").gameObject;
+		NextStepTrigger nextStepTrigger = nextStep.GetComponent("NextStepTrigger") as NextStepTrigger;
+		nextStepTrigger.Reactivate();
 		
 		// theswitcher cycles 0 to 3 and theswitcher2 cycles 0 to 1. Both advance on every
 		// placement, not only in the sequences that read them.
@@ -392,7 +392,7 @@ public class TutorialPool : MonoBehaviour {
 	/// outside practice states, are ignored.
 	/// </summary>
 	public void TriggersendConfirm(string triggername){
-		int pressedstateolder = statemachine;
+		int previousState = statemachine;
 		switch (statemachine)
 		{
 		case 3:
@@ -433,37 +433,37 @@ public class TutorialPool : MonoBehaviour {
 		default:
 			break;
 		}
-		if (pressedstateolder != statemachine){
+		if (previousState != statemachine){
 			UpdateText();
 		}
 	}
 	
-	public void EnableBars(bool timebool, bool dashbool){
+	public void EnableBars(bool showTimeBar, bool showDashBar){
 		for (int i = 0; i < timebar.Length; i++) {
-			timebar[i].enabled = timebool;
+			timebar[i].enabled = showTimeBar;
 		}
 		
 		for (int i = 0; i < dashbar.Length; i++) {
-			dashbar[i].enabled = dashbool;
+			dashbar[i].enabled = showDashBar;
 		}
 
-		if (timebool) {
+		if (showTimeBar) {
 			gm.EnableTutorialTimebar();
 		}
 	}
 	
 	/// <summary>
-	/// Lights the first ammount strike points and hides the rest. Hiding turns off the backgrounds
+	/// Lights the first amount strike points and hides the rest. Hiding turns off the backgrounds
 	/// as well.
 	/// </summary>
-	public void ShowStrikes(bool showing, int ammount){
+	public void ShowStrikes(bool showing, int amount){
 		if (showing){
 			for (int i = 0; i < strikebacks.Length; i++) {
 				strikebacks[i].enabled = true;
 			}
 			
 			for (int i = 0; i < strikepoints.Length; i++) {
-				if (ammount > i){
+				if (amount > i){
 					strikepoints[i].enabled = true;
 				}else{
 					strikepoints[i].enabled = false;
