@@ -1,4 +1,4 @@
-// Jobs 1-6, 17, 18, 20: app start, register, tutorial alerts, boards, game start, power-up selector, block screen, week, links.
+// App start, register, tutorial alerts, boards, game start, power-up selector, block screen, week, links.
 using System;
 using System.Linq;
 using PowerUp;
@@ -8,7 +8,7 @@ using Xunit;
 public class JobsMenuTests : GameTest
 {
 	[Fact]
-	public void J01_AppStart_ShowsSplashThenRegisterOrTheVerifiedUsersMain()
+	public void AppStart_ShowsSplashThenRegisterOrTheVerifiedUsersMain()
 	{
 		string s = Do();
 		Assert.Contains("splash", s);
@@ -32,7 +32,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J02_Register_ChecksTheNameCreatesThePlayerOrKeepsItUntilOnline()
+	public void Register_ChecksTheNameCreatesThePlayerOrKeepsItUntilOnline()
 	{
 		Do("tap", "press Name", "type ab", "press Ok");
 		Assert.Contains("alert: Error | Your name must have at least 3 characters. [OK]", Do());
@@ -64,7 +64,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J03_TutorialAlerts_SlowTimeAndAreShownUntilOkOnce()
+	public void TutorialAlerts_SlowTimeAndAreShownUntilOkOnce()
 	{
 		Shell.Instance.HideAlertView();
 		Assert.Equal(1f, UnityEngine.Time.timeScale);
@@ -91,7 +91,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J04_Highscores_ShowTheServersGlobalAndDomesticLists()
+	public void Highscores_ShowTheServersGlobalAndDomesticLists()
 	{
 		int hans = Post("player/", "country=DE&nickname=HANS").GetProperty("id").GetInt32();
 		int sepp = Post("player/", "country=AT&nickname=SEPP").GetProperty("id").GetInt32();
@@ -110,7 +110,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J05_GameStart_ShowsNoRanksBeforeAScoreThenTheServersRanks()
+	public void GameStart_ShowsNoRanksBeforeAScoreThenTheServersRanks()
 	{
 		RegisterAndGoToMain("GUSTAV");
 		string s = Press("Play");
@@ -127,7 +127,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J06_PowerUpSelector_CountsSelectsAndUsesUpTheChosenPowerUp()
+	public void PowerUpSelector_CountsSelectsAndUsesUpTheChosenPowerUp()
 	{
 		RegisterAndGoToMain("HEDI");
 		PUManager pum = PUManager.Instance;
@@ -156,7 +156,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J17_BlockedMain_CountsDownAndReleasesThePlayer()
+	public void BlockedMain_CountsDownAndReleasesThePlayer()
 	{
 		RegisterAndGoToMain("IDA");
 		Settings.Instance.BlockUser();
@@ -179,7 +179,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J18_NewGameWeek_StoresTheAttributeBaselineAndRotatesTheWeeksAttribute()
+	public void NewGameWeek_StoresTheAttributeBaselineAndRotatesTheWeeksAttribute()
 	{
 		RegisterAndGoToMain("JAN");
 		Attributes a = new Attributes { Speed = 4.5f };
@@ -198,7 +198,7 @@ public class JobsMenuTests : GameTest
 	}
 
 	[Fact]
-	public void J20_Links_OpenTheWebsiteAndTheEducationPage()
+	public void Links_OpenTheWebsiteAndTheEducationPage()
 	{
 		RegisterAndGoToMain("KURT");
 		Press("Highscores");

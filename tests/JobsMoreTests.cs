@@ -1,4 +1,4 @@
-// Jobs 14-16, 19, 21, 22: training, quiz, tutorial run, sound, the older runner, analytics.
+// Training, quiz, tutorial run, sound, the older runner, analytics.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -9,7 +9,7 @@ using Xunit;
 public class JobsMoreTests : GameTest
 {
 	[Fact]
-	public void J14_Training_ShowsAttributesRunsFasterAndSavesTheCollectedGain()
+	public void Training_ShowsAttributesRunsFasterAndSavesTheCollectedGain()
 	{
 		RegisterAndGoToMain("SARA");
 		string s = Press("Attributes");
@@ -44,7 +44,7 @@ public class JobsMoreTests : GameTest
 	}
 
 	[Fact]
-	public void J15_Quiz_EarnsAPowerUpRaisesEducationAndShortensTheBlock()
+	public void Quiz_EarnsAPowerUpRaisesEducationAndShortensTheBlock()
 	{
 		RegisterAndGoToMain("TONI");
 		Settings.Instance.BlockUser();
@@ -78,7 +78,7 @@ public class JobsMoreTests : GameTest
 	}
 
 	[Fact]
-	public void J16_TutorialRun_TeachesEveryMoveBehindGestureLocksAndEndsInTheMainMenu()
+	public void TutorialRun_TeachesEveryMoveBehindGestureLocksAndEndsInTheMainMenu()
 	{
 		RegisterAndGoToMain("UTE", true);
 		string s = Press("Play");
@@ -113,7 +113,7 @@ public class JobsMoreTests : GameTest
 	}
 
 	[Fact]
-	public void J19_Sound_MusicFadesPerScreenAndEffectsPlayPerAction()
+	public void Sound_MusicFadesPerScreenAndEffectsPlayPerAction()
 	{
 		RegisterAndGoToMain("VERA");
 		Assert.Contains("music: MenuMusic 1.0", Do("wait 1.5"));
@@ -141,7 +141,7 @@ public class JobsMoreTests : GameTest
 	}
 
 	[Fact]
-	public void J21_RoofRunnerChar_RunsJumpsDashesWithCooldownSlidesAndStumbles()
+	public void RoofRunnerChar_RunsJumpsDashesWithCooldownSlidesAndStumbles()
 	{
 		string s = Do("char values 5 5 3 3", "char reset", "wait 2");
 		Assert.Contains("speed 12.0 grounded dash ready", s);
@@ -169,7 +169,7 @@ public class JobsMoreTests : GameTest
 	}
 
 	[Fact]
-	public void J22_Analytics_RecordsScreensAndGameEventsOnceTheSessionStarted()
+	public void Analytics_RecordsScreensAndGameEventsOnceTheSessionStarted()
 	{
 		RegisterAndGoToMain("WILL");
 		Assert.True(GoogleAnalyticsV3.getInstance().SessionStarted);

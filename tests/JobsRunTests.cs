@@ -1,4 +1,4 @@
-// Jobs 7-13: the timed run, doping, power-ups, pause, doping control, results, score submission.
+// The timed run, doping, power-ups, pause, doping control, results, score submission.
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -9,7 +9,7 @@ using Xunit;
 public class JobsRunTests : GameTest
 {
 	[Fact]
-	public void J07_MainRun_FallsOrRunsOutOfTimeWithStumblesHopsPickupsAndHighscoreMarker()
+	public void MainRun_FallsOrRunsOutOfTimeWithStumblesHopsPickupsAndHighscoreMarker()
 	{
 		RegisterAndGoToMain("LENA");
 		string s = StartRun();
@@ -41,7 +41,7 @@ public class JobsRunTests : GameTest
 	}
 
 	[Fact]
-	public void J08_Doping_PickupButtonBannerEffectComeDownAndSavedDamage()
+	public void Doping_PickupButtonBannerEffectComeDownAndSavedDamage()
 	{
 		RegisterAndGoToMain("MARA");
 		StartRun();
@@ -73,7 +73,7 @@ public class JobsRunTests : GameTest
 	}
 
 	[Fact]
-	public void J09_PowerUps_LeadClearTrackBridgeAndAutodashInTheRun()
+	public void PowerUps_LeadClearTrackBridgeAndAutodashInTheRun()
 	{
 		RegisterAndGoToMain("NINO");
 		foreach (IPowerUp pu in new IPowerUp[] { new PULead(), new PUClearTrack(), new PUTopLevelBridge(), new PUAutodashBoost() }) PUManager.Instance.CHEAT_ADD_PU(pu);
@@ -125,7 +125,7 @@ public class JobsRunTests : GameTest
 	}
 
 	[Fact]
-	public void J10_Pause_FreezesResumesRestartsAndQuits()
+	public void Pause_FreezesResumesRestartsAndQuits()
 	{
 		RegisterAndGoToMain("OLGA");
 		StartRun();
@@ -157,7 +157,7 @@ public class JobsRunTests : GameTest
 	}
 
 	[Fact]
-	public void J11_DopingControl_CatchesADopedRunnerBlocksAndTellsTheServer()
+	public void DopingControl_CatchesADopedRunnerBlocksAndTellsTheServer()
 	{
 		RegisterAndGoToMain("PAUL");
 		StartRun();
@@ -179,7 +179,7 @@ public class JobsRunTests : GameTest
 	}
 
 	[Fact]
-	public void J12_Results_ShowScoreRanksQuickBoardAndReplay()
+	public void Results_ShowScoreRanksQuickBoardAndReplay()
 	{
 		RegisterAndGoToMain("QUIRIN");
 		StartRun();
@@ -202,7 +202,7 @@ public class JobsRunTests : GameTest
 	}
 
 	[Fact]
-	public void J13_OfflineScore_IsCachedAndSentWhenTheAppResumesOnline()
+	public void OfflineScore_IsCachedAndSentWhenTheAppResumesOnline()
 	{
 		RegisterAndGoToMain("RITA");
 		int id = Settings.Instance.UserId;
