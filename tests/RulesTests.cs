@@ -131,7 +131,7 @@ public class RulesTests : GameTest
 			a[i] = new Attributes();
 			lt[i] = new Attributes();
 			dopes[i].ApplyDope(ref a[i], ref lt[i]);
-			dopes[i].CameDownEvent += (s, e) => { lock (cameDownOn) cameDownOn.Add(Environment.CurrentManagedThreadId); };
+			dopes[i].CameDownEvent += (s, e) => cameDownOn.Add(Environment.CurrentManagedThreadId);
 		}
 		Assert.Equal(new[] { 9f, 2.8f }, new[] { a[0].Speed, lt[0].Speed });
 		Assert.Equal(new[] { 9f, 2.75f, 0.75f }, new[] { a[1].Agility, lt[1].Agility, UnityEngine.Time.timeScale });
